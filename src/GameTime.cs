@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class GameTime
+{
+    private float _total;
+    public float Total 
+    {
+        get { return _total; }
+        set
+        {
+            // Parts are recomputed only when the total changes.
+            if (_total != value)
+            {
+                _total = value;
+                // Despite the name this is tenths of a second: 75.37 gives 3.
+                _milliSeconds = Mathf.FloorToInt(_total % 1 * 10);
+                _seconds = Mathf.FloorToInt(_total);
+                // Example: 75.37 gives 1 minute; Seconds then reports 75 % 60 = 15.
+                _minutes = Mathf.FloorToInt(_seconds / 60f);
+            }
+        }
+    }
+
+    private int _minutes;
+    public int Minutes { get { return _minutes; } }
+
+    private int _seconds;
+    public int Seconds 
+    { 
+        get 
+        {
+            return _seconds % 60;
+        } 
+    }
+
+    private int _milliSeconds;
+    public int MilliSeconds { get { return _milliSeconds; } }
+}
