@@ -23,10 +23,8 @@ public class BossTapSpellBook : BaseSpellBook
 	{
 		Transform target = null;
 		if (selfCast)
-			target = castSpellInfo.caster;
+			castSpellInfo.target = castSpellInfo.caster;
 
-		// This overwrites the self-cast choice just above, so target is always
-		// castSpellInfo.target.
 		target = castSpellInfo.target;
 		tk2dSpriteAnimator animator = castSpellInfo.animator;
 		
@@ -93,9 +91,9 @@ public class BossTapSpellBook : BaseSpellBook
 			{
 				yield return new WaitForSeconds(0.02f);
 
-				// Strictly greater, so with numOfTapToCancel 5 the sixth tap cancels; the count is
-				// checked every 0.02 seconds.
-				if (currentTapCount > numOfTapToCancel)
+				// With numOfTapToCancel 5 the fifth tap cancels; the count is checked every 0.02
+				// seconds.
+				if (currentTapCount >= numOfTapToCancel)
 				{
 					// A cancel still runs the base spell book, but skips the chain spell book.
 					yield return StartCoroutine (ActivateBaseSpellBook(castSpellInfo, OnErrorCallBack, true));

@@ -45,9 +45,7 @@ public class EncyclopediaController : MonoBehaviour
         {
             foreach (EnemyClassDetail details in encyclopedia._enemyClassDetails)
             {
-                // Unlike the player lookup there is no null check on entries, so every buffer slot
-                // reached must hold a detail.
-                if (details.classType == _classType)
+                if (details != null && details.classType == _classType)
                 {
                     return details;
                 }

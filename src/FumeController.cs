@@ -47,6 +47,16 @@ public class FumeController : CachedTransformObject
 
 	#region Private methods
 
+	protected void Awake()
+	{
+		fume = this;
+	}
+
+	protected void Update()
+	{
+		if (updateDelegate != null) updateDelegate();
+	}
+
 	IEnumerator FumeAttack(Vector3 hitPos)
 	{
 		isFuming			= true;
@@ -151,9 +161,8 @@ public class FumeController : CachedTransformObject
 				{
 					EnemyController _enemy			= _enemies[i];
 					
-					// Only positive modifiers are reset; negative ones from the blind are left in
-					// place.
-					if (_enemy.enemyDetail.modAccuracy > 0)
+					// Every modifier is reset, the blind's negative one included.
+					if (_enemy.enemyDetail.modAccuracy != 0)
 					{
 						_enemy.enemyDetail.modAccuracy	= 0;
 					}

@@ -33,6 +33,7 @@ public class LevelUpStarController : MonoBehaviour
 	{
 		if (Helper.IsActive(Animator.Sprite) == false) Helper.SetActive(Animator.Sprite, true);
 		Helper.PlayOnce(Animator, "Level Up Star " + _level);
+		StartCoroutine(WaitThenPlayParticle(Helper.ClipLength(Animator, "Level Up Star " + _level), _statUpTarget));
 	}
 
 	public void Hide()

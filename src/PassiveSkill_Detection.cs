@@ -170,7 +170,7 @@ public class PassiveSkill_Detection : CachedTransformObject
 		if (detectedTraps == null) detectedTraps								= new BetterList<EnemyTrapController>();
 	}
 
-	protected void OnDestory()
+	protected void OnDestroy()
 	{
 		if (detectedTraps != null)
 		{

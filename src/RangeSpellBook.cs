@@ -234,9 +234,8 @@ public class RangeSpellBook : BaseSpellBook
         {
             if (projectileOffset != Vector3.zero)
             {
-                // A nonzero offset is returned as the spawn position itself and takes precedence
-                // over named points.
-                return projectileOffset;
+                // A nonzero offset from the caster takes precedence over named points.
+                return info.caster.position + projectileOffset;
             }
             var projectileSpawnPosition = GetPlayerCustomPos(info, mainProjectilePos);
             if (projectileSpawnPosition == null)

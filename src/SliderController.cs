@@ -139,9 +139,8 @@ public class SliderController : CachedTransformObject
                         Helper.SetActive(sprite, false);
                     }
 
-                    // The ratio is truncated, so any value below _max lights no sprites; e.g. 3 of
-                    // 5 gives 0.6, which becomes 0.
-                    int indexCount = Mathf.Clamp((int)curPercent, 0, valueListSprite.Length);
+                    // Lights the value's share of the list; e.g. 3 of 5 lights 3 of 5 sprites.
+                    int indexCount = Mathf.Clamp(_cur * valueListSprite.Length / _max, 0, valueListSprite.Length);
                     if (indexCount > 0)
                     {
                         for (int kk = 0; kk < indexCount; kk++)

@@ -219,12 +219,12 @@ public class TavernPanel : MonoBehaviour {
 	/// Blocks repeated close requests until Exit clears the flag.
 	/// </summary>
 	private bool isExiting = false;
-	private void OnCloseBtnClick(bool fadeOut=true)
+	private void OnCloseBtnClick()
 	{
 		if(!isExiting){
 			MainController.GenericTapSFX();
 			// Exit is passed by name, with this game object as its target.
-			UiOpenCloseController.Close(uiContainer.gameObject, 0.2f, gameObject, "Exit", fadeOut);
+			UiOpenCloseController.Close(uiContainer.gameObject, 0.2f, gameObject, "Exit", true);
 			UiLevelSelectController.ShowCurrencyContainers(true);
 			isExiting = true;
 			

@@ -1,0 +1,9 @@
+/// <summary>
+/// How an enemy fights. Traps wait unseen until they are activated.
+/// </summary>
+public enum CombatType
+{
+	Melee,
+	Range,
+	Trap,
+}

@@ -1,0 +1,5 @@
+// Stand-in for the Vectrosity library: Joins, how segment ends meet.
+namespace Vectrosity
+{
+	public enum Joins { Weld }
+}
