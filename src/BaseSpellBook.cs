@@ -109,75 +109,14 @@ public class BaseSpellBook : MonoBehaviour
 		castDone = false;
 	}
 
+	/// <summary>
+	/// Every book overrides this with its own cast; a book without one only finishes the cast.
+	/// </summary>
 	public virtual IEnumerator Activate(CastSpellInfo castSpellInfo, Action<StaffErrorInfo> OnErrorCallBack = null)
 	{
-		if (selfCast)
-		{
-			castSpellInfo.target = castSpellInfo.caster;
-		}
-		Transform target = castSpellInfo.target;
-		tk2dSpriteAnimator animator = castSpellInfo.animator;
-
 		castSpellInfo = GenerateCastSpellInfo(castSpellInfo);
 		if (!AbleToCastSpell(castSpellInfo, OnErrorCallBack)) yield break;
-		if (coolDown > 0f)
-		{
-			isCoolDowning = true;
-		}
-		if (delay > 0f)
-		{
-			yield return new WaitForSeconds(delay);
-		}
-
-		OnCastingSpellEvent();
-
-		#region animation trigger
-		float animationTriggerTime = 0f;
-		if (animator != null && animationName != string.Empty)
-		{
-			if (animator.GetClipIdByName(animationName) == -1)
-			{
-				animationName = string.Empty;
-			}
-			else
-			{
-				animationTriggerTime = Time.time;
-				yield return StartCoroutine(CoWaitAnimationTriggered(animator, animationName));
-				animationTriggerTime = Time.time - animationTriggerTime;
-			}
-		}
-		#endregion
-
-		if (GOKHelper.TrueOrFalse(hitProbability))
-		{
-			BaseSpellEffect spellEffect = InstantiateAndInit(spellEffectPrefab, target);
-			yield return StartCoroutine(spellEffect.Activate(castSpellInfo));
-		}
-
-		#region finish
-		if (animator != null && animationName != string.Empty)
-		{
-			yield return new WaitForSeconds(Helper.ClipLength(animator, animationName) - animationTriggerTime);
-		}
-
-		if (this != null)
-		{
-			yield return StartCoroutine(ActivateBaseSpellBook(castSpellInfo, OnErrorCallBack, true));
-
-			if (chainSpellBook != null)
-			{
-				BaseSpellBook spellBook = ObjectPoolController.Instantiate(chainSpellBook.gameObject).GetComponent<BaseSpellBook>();
-				yield return StartCoroutine(spellBook.Activate(castSpellInfo, OnErrorCallBack));
-				LeanTween.delayedCall(30f, () =>
-				{
-					if (spellBook != null)
-					{
-						ObjectPoolController.Destroy(spellBook.gameObject);
-					}
-				});
-			}
-		}
-		#endregion
+		yield return StartCoroutine(ActivateBaseSpellBook(castSpellInfo, OnErrorCallBack, true));
 	}
 
 	/// <summary>

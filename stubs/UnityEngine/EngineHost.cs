@@ -59,10 +59,16 @@ namespace UnityEngine
 			Input.mousePosition = screenPosition;
 		}
 
-		/// <summary>What Resources.Load(path) returns.</summary>
+		/// <summary>
+		/// What Resources.Load(path) returns. Assets of different types may share a path, as an atlas
+		/// prefab and its texture do; one of the same type is replaced.
+		/// </summary>
 		public static void RegisterAsset(string path, Object asset)
 		{
-			Engine.assets[path] = asset;
+			List<Object> atPath;
+			if (!Engine.assets.TryGetValue(path, out atPath)) Engine.assets[path] = atPath = new List<Object>();
+			atPath.RemoveAll(a => a.GetType() == asset.GetType());
+			atPath.Add(asset);
 		}
 
 		/// <summary>
@@ -116,7 +122,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
-		internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>();
 		internal static int frameCount;
 		static bool behavioursDirty;
 
