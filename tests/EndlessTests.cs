@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -27,16 +26,6 @@ public class EndlessTests
 	static void Kill(IEnumerable<EnemyController> _enemies)
 	{
 		foreach (EnemyController enemy in _enemies) enemy.enemyDetail.health = 0f;
-	}
-
-	static string Output(Action _action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter writer = new StringWriter();
-		Console.SetOut(writer);
-		try { _action(); }
-		finally { Console.SetOut(console); }
-		return writer.ToString();
 	}
 
 	static WaveLineController[] Markers()
@@ -202,11 +191,11 @@ public class EndlessTests
 		Kit.NewScene();
 		EndlessModeHandler handler = StartEndless(EndlessScene.Mode(1f, 1f, 0f, 1, Scouts));
 		List<EnemyController> first = EndlessScene.Spawned(Scouts);
-		Assert.Contains("No enemySpawn available.", Output(() => NextWave(handler)));
+		Assert.Contains("No enemySpawn available.", Printed.While(() => NextWave(handler)));
 		Assert.Equal(2, EndlessScene.Spawned(Scouts).Count);
 
 		Kill(first.GetRange(0, 1));
-		Assert.Contains("No enemySpawn available.", Output(() => NextWave(handler)));
+		Assert.Contains("No enemySpawn available.", Printed.While(() => NextWave(handler)));
 		Assert.Single(EndlessScene.Spawned(Scouts));
 
 		Kill(first);
@@ -275,7 +264,7 @@ public class EndlessTests
 		Kit.NewScene();
 		Markers();
 		WaveLineController marker = WaveLineController.Spawn(Vector3.zero);
-		string log = Output(() => marker.HP = _hp);
+		string log = Printed.While(() => marker.HP = _hp);
 		EngineHost.Run(0.5f);
 		Assert.Equal(_expectedHp, marker.HP);
 		Assert.Equal(_shown, marker.waveCircle.gameObject.activeSelf);

@@ -24,7 +24,7 @@ public class MenuTests
 		Assert.True(tavern.recruitPanel.gameObject.activeSelf);
 		Assert.False(tavern.questPanel.gameObject.activeSelf);
 		Assert.True(tavern.recruitBtn.highlight.enabled);
-		string output = Output(() =>
+		string output = Printed.While(() =>
 		{
 			MenuScene.Click(tavern.closeBtn);
 			MenuScene.Click(tavern.closeBtn);
@@ -174,10 +174,10 @@ public class MenuTests
 		RecruitTab();
 		RecruitCard archer = MenuScene.RecruitCardOf(Unit.Archer);
 		MenuScene.Click(archer);
-		string offer = Output(() => MenuScene.Click(UnityEngine.Object.FindObjectOfType<ConfirmationPanel>().yesBtn));
+		string offer = Printed.While(() => MenuScene.Click(UnityEngine.Object.FindObjectOfType<ConfirmationPanel>().yesBtn));
 		Assert.Contains("Not Enough Coins: Would you like to purchase Archer for $1.99? You are 300 coins short", offer);
 		Assert.True(MenuScene.Blocked());
-		string answer = Output(() =>
+		string answer = Printed.While(() =>
 		{
 			MobileNativeDialog.Pending.Answer(_answer);
 			EngineHost.Frame();
@@ -196,7 +196,7 @@ public class MenuTests
 		RecruitTab();
 		if (_paid) BaseIAPManager.Instance.SetItemPurchased(GOKHelper.GetUnitPurchaseId(Unit.Tanker));
 		RecruitCard tanker = MenuScene.RecruitCardOf(Unit.Tanker);
-		string output = Output(() =>
+		string output = Printed.While(() =>
 		{
 			MenuScene.Click(tanker);
 			MobileNativeDialog.Pending.Answer(MNDialogResult.YES);
@@ -330,17 +330,6 @@ public class MenuTests
 		BetterList<TextureInfo> infos = (BetterList<TextureInfo>)Kit.Get(TextureResourceManager.Instance, "textureInfos");
 		foreach (TextureInfo info in infos) if (info.texturePath == _path) return info;
 		return null;
-	}
-
-	/// <summary>What the game printed (dialogs, messages, sounds) while _action ran.</summary>
-	static string Output(Action _action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter writer = new StringWriter();
-		Console.SetOut(writer);
-		try { _action(); }
-		finally { Console.SetOut(console); }
-		return writer.ToString();
 	}
 
 	static int Count(string _text, string _part)

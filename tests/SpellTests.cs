@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -40,25 +39,18 @@ public class SpellTests
 	{
 		Kit.NewScene();
 		BattleSpellsScene.Setup();
-		StringWriter output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		BulletController arrow, fireball;
-		try
+		BulletController arrow = null, fireball = null;
+		string output = Printed.While(() =>
 		{
 			arrow = BulletController.FireCurve(Bullet.Arrow, Vector3.zero, new Vector3(10f, 0f, 4.5f), 1f, 1.2f);
 			fireball = BulletController.FireStraight(Bullet.Fireball, new Vector3(0f, 0f, -3f), new Vector3(12f, 0f, -3f), 0.8f);
 			BulletController.FireSpawn(Bullet.Bomb, new Vector3(5f, 0f, 5f), 0.5f);
 			EngineHost.Run(2f);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		});
 		Near(new Vector3(10f, 0f, 4f), arrow.transform.position);
 		Near(new Vector3(12f, 0f, -3f), fireball.transform.position);
 		Assert.False(arrow.enabled);
-		foreach (string sound in new[] { "SFX_Arrow_Hit", "SFX_Fireball_Hit", "SFX_Bomb_Hit" }) Assert.Contains("play " + sound, output.ToString());
+		foreach (string sound in new[] { "SFX_Arrow_Hit", "SFX_Fireball_Hit", "SFX_Bomb_Hit" }) Assert.Contains("play " + sound, output);
 		BulletController next = BulletController.FireCurve(Bullet.Arrow, Vector3.zero, new Vector3(6f, 0f, 0.5f), 2f, 0.6f);
 		Assert.Same(arrow, next);
 		Assert.NotSame(arrow, BulletController.FireCurve(Bullet.Arrow, Vector3.zero, new Vector3(6f, 0f, 0.5f), 2f, 0.6f));
