@@ -51,10 +51,11 @@ public static class BattleSkillsScene
 			"valueListSprite", lights);
 	}
 
-	/// <summary>The heal prefab under Skill/Heal, placed by HealController.AddAsset; the upgrades bought.</summary>
+	/// <summary>The heal prefab under Skill/Heal, placed by HealController.AddAsset; the upgrades bought, as the save holds them.</summary>
 	public static HealController BuildHeal(params UpgradeFacilityManager.UpgradeItem[] _upgrades)
 	{
-		Kit.Add<UpgradeFacilityManager>(Kit.Object("Upgrade Facility"), "activatedUpgrades", new List<UpgradeFacilityManager.UpgradeItem>(_upgrades));
+		SaveDataController.Instance.Slot.activatedUpgrades = _upgrades;
+		Kit.Add<UpgradeFacilityManager>(Kit.Object("Upgrade Facility"));
 		GameObject prefab = EngineHost.NewPrefab("Heal");
 		tk2dSpriteAnimator effect = Kit.AnimatedChild(prefab.transform, "Heal Effect",
 			Kit.Clip("Heal Aim", 4, 8f, -1, true), Kit.Clip("Heal Summon", 6, 12f), Kit.Clip("Heal Summon Loop", 10, 10f));

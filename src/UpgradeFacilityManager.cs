@@ -1,7 +1,5 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// The upgrades bought at the upgrade facility, kept in the scene's activatedUpgrades list.
+/// The upgrades bought at the upgrade facility; which ones are activated is kept in the save.
 /// </summary>
 public class UpgradeFacilityManager : Singleton<UpgradeFacilityManager>
 {
@@ -15,15 +13,8 @@ public class UpgradeFacilityManager : Singleton<UpgradeFacilityManager>
 		SKILLA_3,
 	}
 
-	public List<UpgradeItem>				activatedUpgrades		= new List<UpgradeItem>();
-
 	public bool IsUpgradeActivated(UpgradeItem _item)
 	{
-		return activatedUpgrades.Contains(_item);
-	}
-
-	public void ActivateUpgrade(UpgradeItem _item)
-	{
-		Helper.AddOnce(activatedUpgrades, _item);
+		return System.Array.IndexOf(SaveDataController.Instance.Slot.activatedUpgrades, _item) >= 0;
 	}
 }
