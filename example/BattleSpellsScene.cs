@@ -41,49 +41,12 @@ public static class BattleSpellsScene
 		Kit.Stage();
 		foreach (Bullet type in new[] { Bullet.Arrow, Bullet.Arrow2, Bullet.MagicBall, Bullet.Arcane, Bullet.Fireball, Bullet.Fireball2, Bullet.Bomb })
 		{
-			BulletPrefab(type);
+			Kit.Bullet(type);
 		}
 		EngineHost.RegisterAsset("Prefabs/Skill/blob_shadow", EngineHost.NewPrefab("blob_shadow"));
 		Kit.Add<SpellBooksLibrary>(Kit.Object("Spell Books Library"), "spellBookInfos", Books());
 		Kit.Add<SpellsIdManager>(Kit.Object("Spells Id Manager"));
 		EngineHost.Frame();
-	}
-
-	/// <summary>A bullet prefab (Prefabs/Weapon/&lt;type&gt;): body, splash effect, a spawn flash for the fireball.</summary>
-	public static BulletController BulletPrefab(Bullet _type)
-	{
-		GameObject go = EngineHost.NewPrefab(_type.ToString());
-		Kit.AnimatedChild(go.transform, "Body", Kit.Clip("Fly", 4, 10f, -1, true), Kit.Clip("Arrow Ground", 2, 10f));
-		Kit.AnimatedChild(go.transform, "Effect", Kit.Clip("Splash", 3, 10f), Kit.Clip("Blast", 5, 10f));
-		bool spawn = _type == Bullet.Fireball;
-		if (spawn) Kit.AnimatedChild(go.transform, "Spawn", Kit.Clip("Flash", 3, 10f));
-		BulletController bullet = Kit.Add<BulletController>(go, "bulletType", _type, "bulletAnim", _type == Bullet.Bomb ? "Blast" : "Fly",
-			"bulletSplashAnim", "Splash", "bulletSpawnAnim", spawn ? "Flash" : "");
-		EngineHost.RegisterAsset("Prefabs/Weapon/" + _type, go);
-		return bullet;
-	}
-
-	/// <summary>A spell effect prefab dealing _damage (negative heals), with a 0.3 s burst clip.</summary>
-	public static BaseSpellEffect Effect(string _name, int _damage)
-	{
-		GameObject go = EngineHost.NewPrefab(_name);
-		tk2dSpriteAnimator burst = Kit.AnimatedChild(go.transform, "Burst", Kit.Clip("Burst", 3, 10f));
-		return Kit.Add<BaseSpellEffect>(go, "damage", _damage, "effectAnimator", burst, "effectAnimationName", "Burst");
-	}
-
-	/// <summary>An area spell prefab lasting 1 s, whose effect deals _damage around it.</summary>
-	public static AreaSpell Area(string _name, int _damage)
-	{
-		return Kit.Add<AreaSpell>(EngineHost.NewPrefab(_name), "spellEffectPrefab", Effect(_name + " Hit", _damage), "duration", 1f);
-	}
-
-	/// <summary>A spell book prefab in Resources under Skills/SpellBooks/&lt;_folder&gt;/&lt;_name&gt;.</summary>
-	public static T Book<T>(string _folder, string _name, params object[] _fields) where T : BaseSpellBook
-	{
-		GameObject go = EngineHost.NewPrefab(_name);
-		T book = Kit.Add<T>(go, _fields);
-		EngineHost.RegisterAsset("Skills/SpellBooks/" + _folder + "/" + _name, go);
-		return book;
 	}
 
 	static SpellBookInfo Info(UnitSkill _skill, Class _class, string _name, int _level)
@@ -95,31 +58,31 @@ public static class BattleSpellsScene
 	public static SpellBookInfo[] Books()
 	{
 		LayerMask enemy = Kit.Layer("Enemy"), player = Kit.Layer("Player");
-		Book<RangeSpellBook>("Mage", "Arcane Volley", "bulletType", Bullet.MagicBall, "projectileType", Projectile.Float,
+		Kit.Book<RangeSpellBook>("Mage", "Arcane Volley", "bulletType", Bullet.MagicBall, "projectileType", Projectile.Float,
 			"maxTargetCount", 2, "castingRange", 15f, "projectileTravelSpeed", 10f, "projectileHeight", 3f, "projectileOffset", new Vector3(1f, 0f, 2f),
-			"animationName", "Cast", "coolDown", 3f, "respondingLayer", enemy, "spellEffectPrefab", Effect("Arcane Hit", 30));
-		Book<RangeSpellBook>("Archer", "Piercing Shot", "bulletType", Bullet.Arrow2, "projectileType", Projectile.MoveStraight,
-			"projectileTravelSpeed", 20f, "projectileHeight", 1f, "animationName", "Aim", "respondingLayer", enemy, "spellEffectPrefab", Effect("Pierce", 45));
-		Book<RangeAreaSpellBook>("Mage", "Frost Ring", "bulletType", Bullet.Arcane, "targetMode", Mode.MiddleBetweenCasterAndTarget,
+			"animationName", "Cast", "coolDown", 3f, "respondingLayer", enemy, "spellEffectPrefab", Kit.Effect("Arcane Hit", 30));
+		Kit.Book<RangeSpellBook>("Archer", "Piercing Shot", "bulletType", Bullet.Arrow2, "projectileType", Projectile.MoveStraight,
+			"projectileTravelSpeed", 20f, "projectileHeight", 1f, "animationName", "Aim", "respondingLayer", enemy, "spellEffectPrefab", Kit.Effect("Pierce", 45));
+		Kit.Book<RangeAreaSpellBook>("Mage", "Frost Ring", "bulletType", Bullet.Arcane, "targetMode", Mode.MiddleBetweenCasterAndTarget,
 			"maxTargetCount", 3, "castingRange", 8f, "areaOfEffect", 2f, "projectileTravelSpeed", 10f, "projectileHeight", 2f,
-			"respondingLayer", enemy, "areaSpellPrefab", Area("Frost", 20));
-		Book<RangeAreaSpellBook>("Archer", "Fire Pillar", "bulletType", Bullet.Arrow, "targetMode", Mode.AtTarget,
-			"areaOfEffect", 2f, "projectileTravelSpeed", 10f, "projectileHeight", 2f, "respondingLayer", enemy, "areaSpellPrefab", Area("Pillar", 25));
-		Book<RangeAreaSpellBook>("Priest", "Holy Wave", "bulletType", Bullet.MagicBall, "targetMode", Mode.AtCaster,
-			"spellType", SpellType.Wave, "areaOfEffect", 5f, "projectileTravelSpeed", 10f, "projectileHeight", 2f, "respondingLayer", player, "areaSpellPrefab", Area("Wave", -20));
-		Book<MultiRangeAreaSpellBook>("Mage", "Meteor Shower", "bulletType", Bullet.Fireball2, "projectileType", Projectile.MoveStraightFromTop,
+			"respondingLayer", enemy, "areaSpellPrefab", Kit.Area("Frost", 20));
+		Kit.Book<RangeAreaSpellBook>("Archer", "Fire Pillar", "bulletType", Bullet.Arrow, "targetMode", Mode.AtTarget,
+			"areaOfEffect", 2f, "projectileTravelSpeed", 10f, "projectileHeight", 2f, "respondingLayer", enemy, "areaSpellPrefab", Kit.Area("Pillar", 25));
+		Kit.Book<RangeAreaSpellBook>("Priest", "Holy Wave", "bulletType", Bullet.MagicBall, "targetMode", Mode.AtCaster,
+			"spellType", SpellType.Wave, "areaOfEffect", 5f, "projectileTravelSpeed", 10f, "projectileHeight", 2f, "respondingLayer", player, "areaSpellPrefab", Kit.Area("Wave", -20));
+		Kit.Book<MultiRangeAreaSpellBook>("Mage", "Meteor Shower", "bulletType", Bullet.Fireball2, "projectileType", Projectile.MoveStraightFromTop,
 			"maxTargetCount", 4, "areaOfEffect", 3f, "areaSpellRad", 2f, "projectileTravelSpeed", 20f, "spawnOnTopProjectileOffset", new Vector3(4f, 0f, 12f),
-			"respondingLayer", enemy, "areaSpellPrefab", Area("Meteor", 15));
-		MeleeSpellBook slash = Book<MeleeSpellBook>("Knight", "Follow-up Slash", "animationName", "Cast", "spellEffectPrefab", Effect("Slash", 15));
-		Book<MeleeSpellBook>("Knight", "Shield Bash", "animationName", "Cast", "extraAnim", "Shield", "coolDown", 1f, "chainSpellBook", slash,
-			"spellEffectPrefab", Effect("Bash", 25));
-		Book<MeleeSpellBook>("Knight", "Second Wind", "selfCast", true, "animationName", "Cast", "spellEffectPrefab", Effect("Mend", -30));
-		Book<ChannelSpellBook>("Priest", "Divine Gift", "selfCast", true, "channelTime", 1.5f, "channelAnim", "Channel", "animationName", "Cast",
-			"areaOfEffect", 6f, "respondingLayer", player, "spellEffectPrefab", Effect("Gift", -40));
-		Book<MultiAniTriggersSpellBook>("Archer", "Triple Strike", "animationName", "Volley", "aniSpellEffects", Triggers(Effect("Shot", 10), "Shot1", "Shot2", "Shot3"),
-			"unitEndAnimationName", "Bow Down", "unitEndAnimationSpellEffect", Effect("Last Shot", 20), "multiAniSound", "SFX_Archer_Volley", "coolDown", 1f);
-		Book<MeleeSpellBook>("Enemy Spells", "Ground Slam", "spellEffectPrefab", Effect("Slam", 35));
-		Book<AreaSpellBook>("NPC", "Slow Field", "areaSpellPrefab", Area("Slow", 5));
+			"respondingLayer", enemy, "areaSpellPrefab", Kit.Area("Meteor", 15));
+		MeleeSpellBook slash = Kit.Book<MeleeSpellBook>("Knight", "Follow-up Slash", "animationName", "Cast", "spellEffectPrefab", Kit.Effect("Slash", 15));
+		Kit.Book<MeleeSpellBook>("Knight", "Shield Bash", "animationName", "Cast", "extraAnim", "Shield", "coolDown", 1f, "chainSpellBook", slash,
+			"spellEffectPrefab", Kit.Effect("Bash", 25));
+		Kit.Book<MeleeSpellBook>("Knight", "Second Wind", "selfCast", true, "animationName", "Cast", "spellEffectPrefab", Kit.Effect("Mend", -30));
+		Kit.Book<ChannelSpellBook>("Priest", "Divine Gift", "selfCast", true, "channelTime", 1.5f, "channelAnim", "Channel", "animationName", "Cast",
+			"areaOfEffect", 6f, "respondingLayer", player, "spellEffectPrefab", Kit.Effect("Gift", -40));
+		Kit.Book<MultiAniTriggersSpellBook>("Archer", "Triple Strike", "animationName", "Volley", "aniSpellEffects", Triggers(Kit.Effect("Shot", 10), "Shot1", "Shot2", "Shot3"),
+			"unitEndAnimationName", "Bow Down", "unitEndAnimationSpellEffect", Kit.Effect("Last Shot", 20), "multiAniSound", "SFX_Archer_Volley", "coolDown", 1f);
+		Kit.Book<MeleeSpellBook>("Enemy Spells", "Ground Slam", "spellEffectPrefab", Kit.Effect("Slam", 35));
+		Kit.Book<AreaSpellBook>("NPC", "Slow Field", "areaSpellPrefab", Kit.Area("Slow", 5));
 		return new[]
 		{
 			Info(UnitSkill.Flarewave, Class.Mage, "Arcane Volley", 1), Info(UnitSkill.FrostNova, Class.Mage, "Frost Ring", 2),

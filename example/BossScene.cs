@@ -8,8 +8,6 @@ using Type = BulletController.BulletType;
 /// </summary>
 public static class BossScene
 {
-	const string BOOKS = "Skills/SpellBooks/Enemy Spells/";
-
 	/// <summary>
 	/// The error the last refused cast gave its caller.
 	/// </summary>
@@ -34,13 +32,8 @@ public static class BossScene
 	public static SummonerController Arena(Vector3 _summonerPosition = default(Vector3))
 	{
 		Kit.Stage();
-		foreach (Type type in new[] { Type.Bomb, Type.TrollWarlordSpear })
-		{
-			GameObject bullet = EngineHost.NewPrefab(type.ToString());
-			Kit.AnimatedChild(bullet.transform, "Body", Kit.Clip("Fly", 4, 8f, -1, true), Kit.Clip("Splash", 3, 10f));
-			Kit.Add<BulletController>(bullet, "bulletType", type, "bulletAnim", "Fly", "bulletSplashAnim", "Splash");
-			EngineHost.RegisterAsset("Prefabs/Weapon/" + type, bullet);
-		}
+		Kit.Bullet(Type.Bomb);
+		Kit.Bullet(Type.TrollWarlordSpear);
 		GameObject shadow = EngineHost.NewPrefab("blob_shadow");
 		Kit.Add<tk2dSprite>(shadow);
 		EngineHost.RegisterAsset("Prefabs/Skill/blob_shadow", shadow);
@@ -63,43 +56,12 @@ public static class BossScene
 	}
 
 	/// <summary>
-	/// An effect prefab dealing _damage (negative heals) and playing its "Hit" clip.
-	/// </summary>
-	public static BaseSpellEffect Effect(string _name, int _damage)
-	{
-		GameObject go = EngineHost.NewPrefab(_name);
-		tk2dSpriteAnimator animator = Kit.Animator(go, Kit.Clip("Hit", 3, 10f));
-		return Kit.Add<BaseSpellEffect>(go, "damage", _damage, "effectAnimator", animator, "effectAnimationName", "Hit");
-	}
-
-	/// <summary>
-	/// An area spell prefab (a totem, a strike) applying an effect of _damage where it stands.
-	/// </summary>
-	public static AreaSpell Area(string _name, int _damage, float _duration)
-	{
-		GameObject go = EngineHost.NewPrefab(_name);
-		Kit.Animator(go, Kit.Clip("Stand", 4, 8f, -1, true));
-		return Kit.Add<AreaSpell>(go, "spellEffectPrefab", Effect(_name + " Effect", _damage), "duration", _duration);
-	}
-
-	/// <summary>
-	/// A spell book prefab registered under the enemy spells' folder.
-	/// </summary>
-	public static T BookPrefab<T>(string _name, params object[] _fields) where T : BaseSpellBook
-	{
-		GameObject go = EngineHost.NewPrefab(_name);
-		T book = Kit.Add<T>(go, _fields);
-		EngineHost.RegisterAsset(BOOKS + _name, go);
-		return book;
-	}
-
-	/// <summary>
 	/// The boss's copy of a book, loaded from Resources and pooled as the game's books are.
 	/// </summary>
 	public static T Book<T>(string _name, params object[] _fields) where T : BaseSpellBook
 	{
-		BookPrefab<T>(_name, _fields);
-		BaseSpellBook prefab = Resources.Load(BOOKS + _name, typeof(BaseSpellBook)) as BaseSpellBook;
+		Kit.Book<T>("Enemy Spells", _name, _fields);
+		BaseSpellBook prefab = Resources.Load("Skills/SpellBooks/Enemy Spells/" + _name, typeof(BaseSpellBook)) as BaseSpellBook;
 		return ObjectPoolController.Instantiate(prefab.gameObject).GetComponent<T>();
 	}
 
@@ -119,13 +81,13 @@ public static class BossScene
 	public static TrollWarlordSlashSpellBook SlashBook()
 	{
 		return Book<TrollWarlordSlashSpellBook>("Warlord Slash", "animationName", "Slash", "extraAnim", "Battle", "delay", 0.2f, "coolDown", 3f,
-			"spellEffectPrefab", Effect("Slash Hit", 25), "areaOfEffect", 3f, "respondingLayer", Kit.Layer("Player"));
+			"spellEffectPrefab", Kit.Effect("Slash Hit", 25), "areaOfEffect", 3f, "respondingLayer", Kit.Layer("Player"));
 	}
 
 	public static TrollWarlordPreEmptiveSpellbook PreEmptiveBook()
 	{
 		return Book<TrollWarlordPreEmptiveSpellbook>("Warlord Pre-emptive", "animationName", "Slash", "castingRange", 12f, "coolDown", 1f,
-			"spellEffectPrefab", Effect("Pre-emptive Hit", 20));
+			"spellEffectPrefab", Kit.Effect("Pre-emptive Hit", 20));
 	}
 
 	/// <summary>
@@ -133,7 +95,7 @@ public static class BossScene
 	/// </summary>
 	public static RingMasterCloneSpellBook CloneBook()
 	{
-		return Book<RingMasterCloneSpellBook>("Ring Master Clone", "selfCast", true, "animationName", "Cast", "spellEffectPrefab", Effect("Clone Smoke", -15),
+		return Book<RingMasterCloneSpellBook>("Ring Master Clone", "selfCast", true, "animationName", "Cast", "spellEffectPrefab", Kit.Effect("Clone Smoke", -15),
 			"areaOfEffect", 4f, "respondingLayer", Kit.Layer("Enemy"));
 	}
 
@@ -143,7 +105,7 @@ public static class BossScene
 	public static RingMasterChangeFormSpellBook ChangeFormBook(EnemyController _boss, string _clip)
 	{
 		return Book<RingMasterChangeFormSpellBook>("Ring Master Change Form " + _clip, "animationName", _clip, "bossSprite", _boss.animator.Sprite,
-			"spellEffectPrefab", Effect("Form Burst", 10), "areaOfEffect", 3f, "respondingLayer", Kit.Layer("Player"));
+			"spellEffectPrefab", Kit.Effect("Form Burst", 10), "areaOfEffect", 3f, "respondingLayer", Kit.Layer("Player"));
 	}
 
 	/// <summary>
@@ -151,8 +113,8 @@ public static class BossScene
 	/// </summary>
 	public static BossTapSpellBook TapBook(int _taps)
 	{
-		MeleeSpellBook blast = BookPrefab<MeleeSpellBook>("Ring Blast", "spellEffectPrefab", Effect("Blast", 30), "areaOfEffect", 30f, "respondingLayer", Kit.Layer("Player"));
-		return Book<BossTapSpellBook>("Ring Master Shield", "selfCast", true, "animationName", "Cast", "spellEffectPrefab", Effect("Shield Glow", -5),
+		MeleeSpellBook blast = Kit.Book<MeleeSpellBook>("Enemy Spells", "Ring Blast", "spellEffectPrefab", Kit.Effect("Blast", 30), "areaOfEffect", 30f, "respondingLayer", Kit.Layer("Player"));
+		return Book<BossTapSpellBook>("Ring Master Shield", "selfCast", true, "animationName", "Cast", "spellEffectPrefab", Kit.Effect("Shield Glow", -5),
 			"numOfTapToCancel", _taps, "channelingTime", 2f, "coolDown", 0.5f, "chainSpellBook", blast);
 	}
 
@@ -161,8 +123,8 @@ public static class BossScene
 	/// </summary>
 	public static BossRandomBuffSpellBook BuffBook()
 	{
-		AreaSpellBook totem = BookPrefab<AreaSpellBook>("Heal Totem", "areaSpellPrefab", Area("Totem", -20, 100f), "areaOfEffect", 6f, "respondingLayer", Kit.Layer("Enemy"));
-		AreaSpellBook powerful = BookPrefab<AreaSpellBook>("Powerful Totem", "areaSpellPrefab", Area("Big Totem", -40, 100f), "areaOfEffect", 6f, "respondingLayer", Kit.Layer("Enemy"));
+		AreaSpellBook totem = Kit.Book<AreaSpellBook>("Enemy Spells", "Heal Totem", "areaSpellPrefab", Kit.Area("Totem", -20, 100f), "areaOfEffect", 6f, "respondingLayer", Kit.Layer("Enemy"));
+		AreaSpellBook powerful = Kit.Book<AreaSpellBook>("Enemy Spells", "Powerful Totem", "areaSpellPrefab", Kit.Area("Big Totem", -40, 100f), "areaOfEffect", 6f, "respondingLayer", Kit.Layer("Enemy"));
 		return Book<BossRandomBuffSpellBook>("Warlord Totems", "coolDown", 5f, "totemSpellBookPrefab", totem, "spawnTotemLocation", new Vector3(10f, 0f, 5f),
 			"powerfulTotemSpellBookPrefab", powerful, "spawnPowerfulTotemLocation", new Vector3(10f, 0f, -5f));
 	}
@@ -172,9 +134,9 @@ public static class BossScene
 	/// </summary>
 	public static WorzulMultiRangeAreaSpellBook BombardBook(int _shots, int _perRound)
 	{
-		return BookPrefab<WorzulMultiRangeAreaSpellBook>("Worzul Bombard", "bulletType", Type.Bomb, "projectileType", ProjectileInfo.Type.MoveStraightFromTop,
+		return Kit.Book<WorzulMultiRangeAreaSpellBook>("Enemy Spells", "Worzul Bombard", "bulletType", Type.Bomb, "projectileType", ProjectileInfo.Type.MoveStraightFromTop,
 			"spawnOnTopProjectileOffset", new Vector3(6f, 0f, 30f), "projectileTravelSpeed", 40f, "maxTargetCount", _shots, "bufferedProjectileCount", _perRound,
-			"projectileDamageArea", 3f, "areaOfEffect", 6f, "areaSpellRad", 2f, "areaSpellPrefab", Area("Bomb Blast", 20, 0.5f), "respondingLayer", Kit.Layer("Player"),
+			"projectileDamageArea", 3f, "areaOfEffect", 6f, "areaSpellRad", 2f, "areaSpellPrefab", Kit.Area("Bomb Blast", 20, 0.5f), "respondingLayer", Kit.Layer("Player"),
 			"animationName", "Cast", "useCurve", true, "shootProjectilePace", new AnimationCurve(new Keyframe(0f, 0.3f), new Keyframe(5f, 0.3f)));
 	}
 
@@ -189,7 +151,7 @@ public static class BossScene
 	public static MorgukLeapStunSpellBook LeapBook()
 	{
 		return Book<MorgukLeapStunSpellBook>("Morguk Leap", "totalJumpRound", 3, "aimLeapDist", 15f, "channelingAnimationName", "Channel", "animationName", "Leap",
-			"areaSpellPrefab", Area("Stun Quake", 15, 0.5f), "areaOfEffect", 5f, "respondingLayer", Kit.Layer("Player"), "coolDown", 10f,
+			"areaSpellPrefab", Kit.Area("Stun Quake", 15, 0.5f), "areaOfEffect", 5f, "respondingLayer", Kit.Layer("Player"), "coolDown", 10f,
 			"leapTweenType", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.8f, 1f), new Keyframe(1f, 1f)));
 	}
 
@@ -197,7 +159,7 @@ public static class BossScene
 	{
 		return Book<TrollWarlordFireSpearSpellBook>("Warlord Fire Spears", "bulletType", Type.TrollWarlordSpear, "projectileType", ProjectileInfo.Type.Float,
 			"projectileHeight", 6f, "projectileTravelSpeed", 30f, "maxTargetCount", 6, "bufferedProjectileCount", 3, "projectileDamageArea", 2f, "areaSpellRad", 1.5f,
-			"areaSpellPrefab", Area("Spear Fire", 10, 0.5f), "respondingLayer", Kit.Layer("Player"), "animationName", "Cast", "animAfterCastProjectiles", "Battle",
+			"areaSpellPrefab", Kit.Area("Spear Fire", 10, 0.5f), "respondingLayer", Kit.Layer("Player"), "animationName", "Cast", "animAfterCastProjectiles", "Battle",
 			"projectileSpawnSound", "SFX_Spear_Throw", "useCurve", true, "shootProjectilePace", new AnimationCurve(new Keyframe(0f, 0.25f), new Keyframe(5f, 0.25f)));
 	}
 	#endregion

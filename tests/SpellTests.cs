@@ -206,7 +206,7 @@ public class SpellTests
 
 		BaseSpellBook heal = Prefab(UnitSkill.Flarewave);
 		Kit.Set(heal, "respondingLayer", Kit.Layer("Player"));
-		Kit.Set(heal, "spellEffectPrefab", BattleSpellsScene.Effect("Mend", -30));
+		Kit.Set(heal, "spellEffectPrefab", Kit.Effect("Mend", -30));
 		PlayerController[] allies = { BattleSpellsScene.Unit("K", Class.Knight, new Vector3(5f, 0f, 2f)), BattleSpellsScene.Unit("P", Class.Priest, new Vector3(7f, 0f, 2f)) };
 		foreach (PlayerController unit in new[] { mage, allies[0], allies[1] }) unit.IncrementHealth(-50);
 		BattleSpellsScene.Cast(BattleSpellsScene.Equip(UnitSkill.Flarewave, mage), Kit.Cast(mage));
