@@ -4,6 +4,5 @@
 public enum CombatType
 {
 	Melee,
-	Range,
 	Trap,
 }

@@ -21,7 +21,6 @@ public class EnemyController : CachedTransformObject
 	{
 		Idle,
 		Walk,
-		Battle,
 	}
 
 	[Serializable]
@@ -61,7 +60,7 @@ public class EnemyController : CachedTransformObject
 	public CombatType						combatType;
 	public EnemyDetail						enemyDetail				= new EnemyDetail();
 	/// <summary>
-	/// Plays the enemy's own clips, named after its states ("Idle", "Walk", "Battle").
+	/// Plays the enemy's own clips, named after its states ("Idle", "Walk").
 	/// </summary>
 	public tk2dSpriteAnimator				animator;
 	/// <summary>
@@ -71,6 +70,7 @@ public class EnemyController : CachedTransformObject
 	[SerializeField] bool					hideFromMobileAttacker;
 
 	bool									isImmortal;
+	bool									modIsUnitAttackAble		= true;
 	#endregion
 
 	public event Action<EnemyController>			OnTapCollider;
@@ -85,7 +85,11 @@ public class EnemyController : CachedTransformObject
 	/// <summary>
 	/// Cleared by boss spells while the boss must not be targeted.
 	/// </summary>
-	public bool ModIsUnitAttackAble { get; set; } = true;
+	public bool ModIsUnitAttackAble
+	{
+		get { return modIsUnitAttackAble; }
+		set { modIsUnitAttackAble = value; }
+	}
 	/// <summary>
 	/// Mobile attackers leave the enemy alone, e.g. an unseen trap, until it is revealed.
 	/// </summary>

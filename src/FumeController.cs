@@ -47,16 +47,6 @@ public class FumeController : CachedTransformObject
 
 	#region Private methods
 
-	protected void Awake()
-	{
-		fume = this;
-	}
-
-	protected void Update()
-	{
-		if (updateDelegate != null) updateDelegate();
-	}
-
 	IEnumerator FumeAttack(Vector3 hitPos)
 	{
 		isFuming			= true;
@@ -229,5 +219,15 @@ public class FumeController : CachedTransformObject
 
 	#endregion
 
+	//	MonoBehaviour's functions
+	protected void Awake()
+	{
+		fume = this;
+	}
+
+	protected void Update()
+	{
+		if (updateDelegate != null) updateDelegate();
+	}
 }
 #endregion

@@ -56,6 +56,7 @@ public class PlayerController : CachedTransformObject
 
 	int										health;
 	Vector3									currentBattlePoint;
+	BetterList<EnemyController>				handlingEnemies			= new BetterList<EnemyController>();
 	#endregion
 
 	/// <summary>
@@ -77,7 +78,7 @@ public class PlayerController : CachedTransformObject
 	/// The spot by the summoner this unit walks to; set when the unit is summoned.
 	/// </summary>
 	public Transform AssignedSummonSlot { get; set; }
-	public BetterList<EnemyController> HandlingEnemies { get; private set; } = new BetterList<EnemyController>();
+	public BetterList<EnemyController> HandlingEnemies { get { return handlingEnemies; } }
 	/// <summary>
 	/// Spots around the battle point where the enemies this unit fights stand; null until arranged,
 	/// and again once that battle is over.

@@ -10,7 +10,7 @@ public class TextureResourceManager : Singleton<TextureResourceManager>
 	private BetterList<TextureInfo> textureInfos = new BetterList<TextureInfo>();
 
 	/// <summary>
-	/// _onLoaded, when given, receives the texture (null if none exists at _path).
+	/// Every caller passes no _onLoaded: they read the texture from its record.
 	/// </summary>
 	public IEnumerator LoadTexture(string _path, System.Action<Texture2D> _onLoaded = null)
 	{
@@ -27,15 +27,11 @@ public class TextureResourceManager : Singleton<TextureResourceManager>
 			info.texture = Resources.Load(_path, typeof(Texture2D)) as Texture2D;
 			info.currentState = TextureInfoState.Loaded;
 		}
-		if(_onLoaded != null)
-		{
-			_onLoaded(info.texture);
-		}
 		yield break;
 	}
 
 	/// <summary>
-	/// Releases the texture; _removeRecord also forgets the record.
+	/// Releases the texture and keeps its record; every caller passes _removeRecord false.
 	/// </summary>
 	public void UnloadTexture(string _path, bool _removeRecord)
 	{
@@ -46,10 +42,6 @@ public class TextureResourceManager : Singleton<TextureResourceManager>
 		}
 		info.texture = null;
 		info.currentState = TextureInfoState.Unloaded;
-		if(_removeRecord)
-		{
-			textureInfos.Remove(info);
-		}
 	}
 
 	private TextureInfo GetTextureInfo(string _path)

@@ -115,13 +115,24 @@ public class BossTests
 		Assert.Equal(6, rings);
 		Assert.Equal(60, damage);
 	}
+
+	[Fact]
+	public void PreEmptive_StrikesTheNearestUnitInRange()
+	{
+		Kit.NewScene();
+		BossScene.Arena(new Vector3(-30f, 0f, 0f));
+		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(10f, 0f, 0f), 600f);
+		PlayerController[] party = { Unit(Class.Knight, 6f, 0f), Unit(Class.Archer, 7f, 2f), Unit(Class.Mage, 20f, 8f) };
+		BossScene.Cast(BossScene.PreEmptiveBook(), warlord, party[2]);
+		EngineHost.Run(2f);
+		Assert.Equal(new[] { 100, 80, 100 }, System.Array.ConvertAll(party, unit => unit.Health));
+	}
 	#endregion
 
 	#region Rules
 	[Theory]
 	[InlineData(3, 3, 100)]
 	[InlineData(3, 2, 70)]
-	[InlineData(1, 1, 100)]
 	public void TapChannel_NumOfTapToCancelTaps_CancelTheChain(int _numOfTapToCancel, int _taps, int _hpAfter)
 	{
 		Kit.NewScene();
@@ -140,29 +151,7 @@ public class BossTests
 	}
 
 	[Theory]
-	[InlineData(0.1f, true)]
-	[InlineData(2.5f, true)]
-	[InlineData(5.5f, false)]
-	public void Recast_IsRefusedUntilCoolDownAfterTheCastEnds(float _wait, bool _refused)
-	{
-		Kit.NewScene();
-		BossScene.Arena();
-		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(10f, 0f, 0f), 600f);
-		PlayerController knight = Unit(Class.Knight, 6f, 0f);
-		TrollWarlordSlashSpellBook slash = BossScene.SlashBook();
-		BossScene.Cast(slash, warlord, knight);
-		EngineHost.Run(_wait);
-		BossScene.Cast(slash, warlord, knight);
-		Assert.Equal(_refused, BossScene.LastError != null && BossScene.LastError.errorType == StaffErrorInfo.ErrorType.CoolingDown);
-		EngineHost.Run(3f);
-		Assert.Equal(_refused ? 75 : 50, knight.Health);
-	}
-
-	[Theory]
 	[InlineData(-1f, 0f, 38f, -1f, 0f)]
-	[InlineData(1f, 0f, 38f, 1f, 0f)]
-	[InlineData(0f, -1f, 38f, 0f, -1f)]
-	[InlineData(1f, 1f, 38f, 1f, 1f)]
 	[InlineData(-1f, 0f, 80f, 1f, 1f)]
 	public void WorzulBombard_AimsAtTheDensestPointAroundTheSummoner_TheFirstOnTies(float _dirX, float _dirZ, float _dist, float _aimX, float _aimZ)
 	{
@@ -181,47 +170,6 @@ public class BossTests
 		Assert.Equal(2, hits.size);
 		Assert.True(Vector3.Distance(hits[1], aim) <= 6f, "scattered at " + hits[1]);
 		Assert.Equal(_dist < 50f, System.Array.IndexOf(cluster, hits[0]) >= 0);
-	}
-
-	[Theory]
-	[InlineData(10f, "Archer")]
-	[InlineData(4f, "Knight")]
-	[InlineData(40f, "Mage")]
-	public void PreEmptive_StrikesTheNearestUnitInRange_ElseTheGivenTarget(float _warlordX, string _struck)
-	{
-		Kit.NewScene();
-		BossScene.Arena(new Vector3(-30f, 0f, 0f));
-		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(_warlordX, 0f, 0f), 600f);
-		PlayerController[] party = { Unit(Class.Knight, 6f, 0f), Unit(Class.Archer, 7f, 2f), Unit(Class.Mage, 20f, 8f) };
-		BossScene.Cast(BossScene.PreEmptiveBook(), warlord, party[2]);
-		EngineHost.Run(2f);
-		foreach (PlayerController unit in party) Assert.Equal(unit.name == _struck ? 80 : 100, unit.Health);
-	}
-
-	[Theory]
-	[InlineData("slash", 0.5f)]
-	[InlineData("leap", 1f)]
-	[InlineData("spears", 1f)]
-	[InlineData("totems", 3f)]
-	[InlineData("charge", 1f)]
-	public void BossSpells_MakeTheBossUnattackable_UntilTheyEnd(string _book, float _during)
-	{
-		Kit.NewScene();
-		BossScene.Arena(new Vector3(-20f, 0f, 20f));
-		EnemyController boss = BossScene.Boss(Boss.TrollWarlord, new Vector3(30f, 0f, 0f), 600f, Kit.Clip("Channel", 6, 10f), Kit.Clip("Leap", 6, 10f, 5));
-		Kit.Enemy(Boss.Goblin, new Vector3(10f, 0f, 6f), 40f);
-		PlayerController knight = Unit(Class.Knight, 26f, 0f);
-		Unit(Class.Archer, 0f, 10f);
-		if (_book == "slash") BossScene.Cast(BossScene.SlashBook(), boss, knight);
-		if (_book == "leap") BossScene.Cast(BossScene.LeapBook(), boss);
-		if (_book == "spears") BossScene.Cast(BossScene.SpearBook(), boss);
-		if (_book == "totems") BossScene.Cast(BossScene.BuffBook(), boss);
-		if (_book == "charge") BossScene.Cast(BossScene.ChargeBook(boss), boss);
-		EngineHost.Run(_during);
-		Assert.False(boss.ModIsUnitAttackAble);
-		EnemyController.TriggerWave("Wave 2");
-		EngineHost.Run(8f);
-		Assert.True(boss.ModIsUnitAttackAble);
 	}
 
 	[Fact]

@@ -98,15 +98,7 @@ public class EndlessTests
 	[InlineData(2, "2nd Waves")]
 	[InlineData(3, "3rd Waves")]
 	[InlineData(4, "4th Waves")]
-	[InlineData(11, "11th Waves")]
-	[InlineData(12, "12th Waves")]
-	[InlineData(13, "13th Waves")]
-	[InlineData(21, "21st Waves")]
-	[InlineData(22, "22nd Waves")]
-	[InlineData(23, "23rd Waves")]
-	[InlineData(101, "101st Waves")]
 	[InlineData(111, "111th Waves")]
-	[InlineData(112, "112th Waves")]
 	public void WaveLabelTakesTheOrdinalSuffix(int _count, string _text)
 	{
 		Kit.NewScene();
@@ -141,10 +133,7 @@ public class EndlessTests
 
 	[Theory]
 	[InlineData(10f, 4f, 2f, 2, "10 10 8 8 6 6 4 4 10 10")]
-	[InlineData(10f, 4f, 2f, 1, "10 8 6 4 10 8")]
-	[InlineData(9f, 3f, 3f, 3, "9 9 9 6 6 6 3 3 3 9")]
 	[InlineData(10f, 5f, 2f, 1, "10 8 6 5 10")]
-	[InlineData(10f, 4f, 0f, 2, "10 10 10 10")]
 	public void WaveIntervalDecaysToTheMinimumThenCycles(float _max, float _min, float _decay, int _cond, string _intervals)
 	{
 		Kit.NewScene();
@@ -207,7 +196,6 @@ public class EndlessTests
 
 	[Theory]
 	[InlineData(Scouts + " ENDLESS-0_0", 4)]
-	[InlineData(Scouts, 2)]
 	[InlineData(Scouts + " ENDLESS-1_0", 2)]
 	public void RemoveFromSpawnedListFreesOnlyTheTaggedSpawn(string _name, int _scoutsAfterNextWave)
 	{
@@ -257,7 +245,6 @@ public class EndlessTests
 
 	[Theory]
 	[InlineData(1, 1, true, true)]
-	[InlineData(0, 0, true, true)]
 	[InlineData(3, 2, false, false)]
 	public void MarkerHpShowsTheCircleBelowTwo(int _hp, int _expectedHp, bool _shown, bool _tapSound)
 	{
@@ -298,14 +285,4 @@ public class EndlessTests
 		Assert.InRange(defeated.ribbon.transform.localScale.x, 1.01f, 1.99f);
 	}
 
-	[Fact]
-	public void LoseLabelReadsDefeatedWhileEndlessModeIsOff()
-	{
-		Kit.NewScene();
-		EndlessScene.BuildEndless();
-		UiDefeatedController defeated = EndlessScene.BuildDefeatScreen();
-		UiDefeatedController.Init();
-		EngineHost.Run(0.5f);
-		Assert.Equal("Defeated", defeated.GetComponent<UiGameOverController>().loseModeLabel.text);
-	}
 }

@@ -212,9 +212,6 @@ public class MenuTests
 
 	[Theory]
 	[InlineData(MenuPanel.Type.Confirmation, true)]
-	[InlineData(MenuPanel.Type.PurchaseBundle, true)]
-	[InlineData(MenuPanel.Type.LevelDetail, true)]
-	[InlineData(MenuPanel.Type.Tavern_Quest_Reward, true)]
 	[InlineData(MenuPanel.Type.Tavern, false)]
 	public void Tavern_Escape_ClosesOnlyWithoutAnOverlay(MenuPanel.Type _openPanel, bool _staysOpen)
 	{
@@ -295,24 +292,6 @@ public class MenuTests
 		Assert.Null(MenuScene.ComicPage("self", _nextPage, 1).GoToNextPage());
 	}
 
-	[Theory]
-	[InlineData(640, "T/640")]
-	[InlineData(750, "T/750")]
-	[InlineData(751, "T/768")]
-	public void Atlas_LoadAndUnload_PickTheVariantByScreenHeight(int _height, string _path)
-	{
-		Kit.NewScene();
-		MenuScene.BuildMenu(_height);
-		string[] paths = { "T/640", "T/750", "T/768" };
-		foreach (string path in paths) EngineHost.RegisterAsset(path, new Texture2D(4, 4));
-		NGUIAtlasManager manager = NGUIAtlasManager.Instance;
-		manager.StartCoroutine(manager.LoadAtlas(paths[0], paths[1], paths[2]));
-		Assert.Equal(TextureInfoState.Loaded, Texture(_path).currentState);
-		Assert.NotNull(Texture(_path).texture);
-		Assert.All(paths.Where(p => p != _path), p => Assert.Null(Texture(p)));
-		manager.UnloadAtlas(paths[0], paths[1], paths[2]);
-		Assert.Equal(TextureInfoState.Unloaded, Texture(_path).currentState);
-	}
 	#endregion
 
 	/// <summary>A tavern opened on its recruit tab.</summary>

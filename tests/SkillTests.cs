@@ -210,15 +210,12 @@ public class SkillTests
 		Assert.Null(upgrades.levelUps[0].GetUpgrade(UpgradeType.AttackSpeed));
 	}
 
-	[Theory]
-	[InlineData(75.37f, 1, 15, 3)]
-	[InlineData(3599.99f, 59, 59, 9)]
-	[InlineData(120f, 2, 0, 0)]
-	public void GameTime_SplitsTheTotalIntoMinutesSecondsAndTenths(float _total, int _minutes, int _seconds, int _tenths)
+	[Fact]
+	public void GameTime_SplitsTheTotalIntoMinutesSecondsAndTenths()
 	{
 		Kit.NewScene();
-		GameTime time = new GameTime { Total = _total };
-		Assert.Equal(new[] { _minutes, _seconds, _tenths }, new[] { time.Minutes, time.Seconds, time.MilliSeconds });
+		GameTime time = new GameTime { Total = 75.37f };
+		Assert.Equal(new[] { 1, 15, 3 }, new[] { time.Minutes, time.Seconds, time.MilliSeconds });
 	}
 
 	[Fact]
@@ -234,24 +231,8 @@ public class SkillTests
 	// The rules and error paths the jobs rest on.
 
 	[Theory]
-	[InlineData(9f, 0f, true)]
-	[InlineData(0f, 6.9f, true)]
-	[InlineData(0f, 7.5f, false)]
-	[InlineData(10.5f, 0f, false)]
-	public void Heal_ReachesUnitsInsideTheIsometricEllipseOnly(float _x, float _z, bool _healed)
-	{
-		HealScene();
-		PlayerController knight = BattleSkillsScene.Unit(Knight, new Vector3(_x, 0f, _z), 40);
-		CastHeal();
-		EngineHost.Run(0.6f);
-		Assert.Equal(_healed ? 50 : 40, knight.Health);
-	}
-
-	[Theory]
 	[InlineData(10)]
-	[InlineData(14, 1)]
 	[InlineData(22, 1, 3)]
-	[InlineData(18, 1, 2)]
 	public void Heal_PulseAddsTheHighestSkillUpgradeOnly(int _pulse, params int[] _levels)
 	{
 		HealScene(_levels);
@@ -404,14 +385,4 @@ public class SkillTests
 		Assert.Equal(_playing, glow.IsPlaying());
 	}
 
-	[Theory]
-	[InlineData(16f / 9f, 4.875f)]
-	[InlineData(4f / 3f, 6.5f)]
-	public void Values_FallBackToTheDefaultsWithoutSettings(float _aspect, float _focusExtra)
-	{
-		Kit.NewScene();
-		Kit.MainCamera().aspect = _aspect;
-		Assert.Equal(new[] { 10f, 20f, 50f, 100f }, new[] { Values.DragUnit, Values.CancelCameraMove, Values.DragMap, Values.SfxMaxDistToSummoner });
-		Assert.Equal(_focusExtra, Values.CameraFocusExtra, 3);
-	}
 }

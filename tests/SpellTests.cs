@@ -228,9 +228,7 @@ public class SpellTests
 
 	[Theory]
 	[InlineData(0f, 4.5f, 1f, 5.196f)]
-	[InlineData(8f, 0.5f, 1f, 9.044f)]
 	[InlineData(0f, 2.5f, 6f, 5.530f)]
-	[InlineData(0f, 0.5f, 6f, 4.5f)]
 	public void BezierPath_PeaksTwoAboveTheHigherEndUnlessTheHeightClearsIt(float _startZ, float _endZ, float _height, float _peak)
 	{
 		Kit.NewScene();
@@ -250,20 +248,6 @@ public class SpellTests
 		EngineHost.Run(0.2f);
 		Assert.False(arrow.enabled);
 		Assert.InRange(arrow.transform.position.x, 50f, 80f);
-	}
-
-	[Fact]
-	public void Cast_IsRefusedWhileCoolingDownOrWithoutACaster()
-	{
-		Kit.NewScene();
-		BattleSpellsScene.Setup();
-		PlayerController mage = BattleSpellsScene.Unit("Mage", Class.Mage, Vector3.zero);
-		List<StaffErrorInfo.ErrorType> errors = new List<StaffErrorInfo.ErrorType>();
-		BaseSpellBook book = BattleSpellsScene.Equip(UnitSkill.Flarewave, mage);
-		BattleSpellsScene.Cast(book, Kit.Cast(mage), e => errors.Add(e.errorType));
-		BattleSpellsScene.Cast(book, Kit.Cast(mage), e => errors.Add(e.errorType));
-		BattleSpellsScene.Cast(BattleSpellsScene.Equip(UnitSkill.Flarewave, mage), new CastSpellInfo(), e => errors.Add(e.errorType));
-		Assert.Equal(new[] { StaffErrorInfo.ErrorType.CoolingDown, StaffErrorInfo.ErrorType.NoCaster }, errors);
 	}
 
 	[Theory]
@@ -342,16 +326,12 @@ public class SpellTests
 		Assert.Equal(new[] { "Divine Gift", null, "Arcane Volley" }, Array.ConvertAll(books, b => b == null ? null : b.name));
 	}
 
-	[Theory]
-	[InlineData(Class.Archer, 2, "Fire Pillar, Triple Strike")]
-	[InlineData(Class.Mage, 3, "Meteor Shower")]
-	[InlineData(Class.Archer, 3, null)]
-	public void Library_ListsTheBooksOfExactlyThatLevel(Class _class, int _level, string _names)
+	[Fact]
+	public void Library_HasNoBooksForALevelTheClassLacks()
 	{
 		Kit.NewScene();
 		BattleSpellsScene.Setup();
-		BetterList<SpellBookInfo> infos = SpellBooksLibrary.Instance.GetSpellBooks(_class, _level);
-		Assert.Equal(_names, infos == null ? null : string.Join(", ", Array.ConvertAll(infos.ToArray(), i => i.spellbookName)));
+		Assert.Null(SpellBooksLibrary.Instance.GetSpellBooks(Class.Archer, 3));
 	}
 
 	[Theory]

@@ -12,10 +12,6 @@ public class UIDraggablePanel : MonoBehaviour
 	public Vector2 clipCenter;
 	public Vector2 clipSize = new Vector2(1024f, 768f);
 
-	/// <summary>Set by CheckShouldMove: the content is wider / taller than the clip area.</summary>
-	public bool shouldMoveHorizontally { get; private set; }
-	public bool shouldMoveVertically { get; private set; }
-
 	/// <summary>Scrolls back to the start: the content's left edge on the clip's left, its top on the clip's top.</summary>
 	public void ResetPosition()
 	{
@@ -38,13 +34,9 @@ public class UIDraggablePanel : MonoBehaviour
 		return dx != 0f || dy != 0f;
 	}
 
-	public void CheckShouldMove()
-	{
-		Vector2 min, max;
-		bool any = ContentBounds(out min, out max);
-		shouldMoveHorizontally = any && max.x - min.x > clipSize.x;
-		shouldMoveVertically = any && max.y - min.y > clipSize.y;
-	}
+	/// <summary>Whether dragging may scroll is only read by NGUI's own drag handling, which the
+	/// host does not play: nothing to do.</summary>
+	public void CheckShouldMove() { }
 
 	static float Constrain(float min, float max, float center, float size)
 	{

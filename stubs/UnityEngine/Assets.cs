@@ -16,17 +16,11 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Material : Object
@@ -54,12 +48,6 @@ namespace UnityEngine
 		Keyframe[] m_Keys;
 
 		public AnimationCurve(params Keyframe[] keys) { m_Keys = keys; }
-
-		public Keyframe[] keys
-		{
-			get { return m_Keys; }
-			set { m_Keys = value; }
-		}
 
 		public float Evaluate(float time)
 		{

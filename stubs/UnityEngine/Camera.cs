@@ -1,14 +1,11 @@
 // Stand-in for Unity's engine API (UnityEngine): Camera, its screen size and aspect (set by the host)
 // and the rays through screen points.
-using System;
-
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public int pixelWidth { get; set; } = 1280;
 		public int pixelHeight { get; set; } = 720;
@@ -37,21 +34,16 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A ray from the near plane through the screen point (pixels, origin bottom left).</summary>
+		/// <summary>A ray from the near plane through the screen point (pixels, origin bottom left), cast
+		/// straight ahead as an orthographic camera casts it.</summary>
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Transform t = transform;
 			Quaternion r = t.rotation;
 			Vector3 right = r * Vector3.right, up = r * Vector3.up, forward = r * Vector3.forward;
 			float nx = position.x / pixelWidth * 2f - 1f, ny = position.y / pixelHeight * 2f - 1f;
-			if (orthographic)
-			{
-				Vector3 origin = t.position + right * (nx * orthographicSize * aspect) + up * (ny * orthographicSize) + forward * nearClipPlane;
-				return new Ray(origin, forward);
-			}
-			float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			Vector3 direction = forward + right * (nx * h * aspect) + up * (ny * h);
-			return new Ray(t.position + direction * nearClipPlane, direction);
+			Vector3 origin = t.position + right * (nx * orthographicSize * aspect) + up * (ny * orthographicSize) + forward * nearClipPlane;
+			return new Ray(origin, forward);
 		}
 
 		internal override void CopyEngineState(Component source)
@@ -60,7 +52,6 @@ namespace UnityEngine
 			Camera c = (Camera)source;
 			orthographic = c.orthographic;
 			orthographicSize = c.orthographicSize;
-			fieldOfView = c.fieldOfView;
 			nearClipPlane = c.nearClipPlane;
 			pixelWidth = c.pixelWidth;
 			pixelHeight = c.pixelHeight;

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine API (UnityEngine): Component and Behaviour, the parts attached to a
 // GameObject.
-using System;
 
 namespace UnityEngine
 {
@@ -11,12 +10,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		internal override string GetName() { return m_GameObject == null ? base.GetName() : m_GameObject.name; }
 
 		internal override void SetName(string value)
@@ -25,9 +18,7 @@ namespace UnityEngine
 			else m_GameObject.name = value;
 		}
 
-		public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }

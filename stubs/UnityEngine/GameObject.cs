@@ -30,7 +30,7 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public bool activeSelf { get { return m_Active; } }
 
-		public bool activeInHierarchy
+		internal bool activeInHierarchy
 		{
 			get
 			{

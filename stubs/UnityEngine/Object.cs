@@ -60,11 +60,6 @@ namespace UnityEngine
 			Engine.QueueDestroy(obj);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
-		}
-
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in Engine.objects)

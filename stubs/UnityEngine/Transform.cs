@@ -58,18 +58,18 @@ namespace UnityEngine
 			set { m_LocalRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return (object)m_Parent == null ? v : m_Parent.TransformPoint(v);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if ((object)m_Parent != null) p = m_Parent.InverseTransformPoint(p);
 			return Divide(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
@@ -87,7 +87,7 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform parent, bool worldPositionStays = true)
+		internal void SetParent(Transform parent, bool worldPositionStays = true)
 		{
 			if (ReferenceEquals(parent, m_Parent)) return;
 			Vector3 pos = position, scale = lossyScale;
@@ -109,8 +109,6 @@ namespace UnityEngine
 			m_Parent = parent;
 			if ((object)parent != null) parent.children.Add(this);
 		}
-
-		public int childCount { get { return children.Count; } }
 
 		/// <summary>The child with that exact name, or a path "a/b"; inactive children count.</summary>
 		public Transform FindChild(string name)
