@@ -79,7 +79,7 @@ public static class BattleSkillsScene
 		Kit.Add<BoxCollider>(ground).size = new Vector3(100f, 2f, 60f);
 
 		Camera uiCamera = Kit.MainCamera("Untagged");
-		uiCamera.transform.position = new Vector3(1000f, 100f, 0f);
+		uiCamera.transform.position = new Vector3(1000f, 200f, 0f);
 		Kit.Add<UiGameController>(Kit.Object("UI Root"), "uiCamera", uiCamera, "mask2dGUI", Kit.Layer("UI"));
 		GameObject button = Kit.Object("Skill Button", null, new Vector3(1040f, 80f, 25f));
 		button.tag = "2DGUI";

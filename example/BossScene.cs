@@ -8,11 +8,6 @@ using Type = BulletController.BulletType;
 /// </summary>
 public static class BossScene
 {
-	/// <summary>
-	/// The error the last refused cast gave its caller.
-	/// </summary>
-	public static StaffErrorInfo LastError;
-
 	public static void Run()
 	{
 		SlashAndPreEmptive();
@@ -66,16 +61,11 @@ public static class BossScene
 	}
 
 	/// <summary>
-	/// Starts the book's cast at _target as the boss's AI does; a refusal is logged and kept.
+	/// Starts the book's cast at _target as the boss's AI does; a refusal is logged.
 	/// </summary>
 	public static void Cast(BaseSpellBook _book, EnemyController _boss, Component _target = null)
 	{
-		LastError = null;
-		_book.StartCoroutine(_book.Activate(Kit.Cast(_boss, _target), _error =>
-		{
-			LastError = _error;
-			Kit.Log("  refused (" + _error.errorType + "): " + _error.message);
-		}));
+		_book.StartCoroutine(_book.Activate(Kit.Cast(_boss, _target), _error => Kit.Log("  refused (" + _error.errorType + "): " + _error.message)));
 	}
 
 	public static TrollWarlordSlashSpellBook SlashBook()

@@ -190,9 +190,9 @@ public static class MenuScene
 
 	#region Builders
 	/// <summary>The menu's camera, managers, menu controller, level-select screen and tavern textures.</summary>
-	public static void BuildMenu(int _pixelHeight = 640)
+	public static void BuildMenu()
 	{
-		Kit.MainCamera().pixelHeight = _pixelHeight;
+		Kit.MainCamera().pixelHeight = 640;
 		Kit.Add<NGUIAtlasManager>(Kit.Object("NGUIAtlasManager"));
 		Kit.Add<TextureResourceManager>(Kit.Object("TextureResourceManager"));
 		Kit.Add<UiMenuController>(Kit.Object("Menu"), "comicBG", Widget<UISprite>(null, "Comic BG"), "blackScreen", Widget<UISprite>(null, "Black Screen"));
@@ -206,9 +206,9 @@ public static class MenuScene
 	}
 
 	/// <summary>The menu with the tavern, its tabs and panels, the reward popup, confirmation and input block.</summary>
-	public static TavernPanel BuildTavern(int _pixelHeight = 640)
+	public static TavernPanel BuildTavern()
 	{
-		BuildMenu(_pixelHeight);
+		BuildMenu();
 		GameObject go = Kit.Object("Tavern");
 		Transform ui = Kit.Object("UI Container", go.transform).transform;
 		GameObject questGo = Kit.Object("Quest Panel", ui);

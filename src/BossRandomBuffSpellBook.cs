@@ -32,10 +32,6 @@ public class BossRandomBuffSpellBook : MeleeSpellBook
 	public override IEnumerator Activate (CastSpellInfo castSpellInfo, Action<StaffErrorInfo> OnErrorCallBack)
 	{
 		EnemyController boss = castSpellInfo.caster.GetComponent<EnemyController>();
-		// Restored only at the end of Activate; if AbleToCastSpell fails, the early exit leaves
-		// the boss unattackable.
-		boss.ModIsUnitAttackAble = false;
-		boss.OnWaveTriggeredEvent += OnWaveTriggeredEvent;
 
 		if (selfCast)
 		{
@@ -46,6 +42,10 @@ public class BossRandomBuffSpellBook : MeleeSpellBook
 
 		if (!AbleToCastSpell(castSpellInfo, OnErrorCallBack))
 			yield break;
+
+		// Restored only at the end of Activate; a refused cast leaves the boss as it was.
+		boss.ModIsUnitAttackAble = false;
+		boss.OnWaveTriggeredEvent += OnWaveTriggeredEvent;
 
 		if (coolDown > 0f)
 			isCoolDowning = true;

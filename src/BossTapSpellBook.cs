@@ -136,6 +136,11 @@ public class BossTapSpellBook : BaseSpellBook
 				UnityEngine.Object.Destroy(tapHere);
 			}
 		}
+		else
+		{
+			// A missed roll still finishes the cast, so its cooldown runs out.
+			yield return StartCoroutine (ActivateBaseSpellBook(castSpellInfo, OnErrorCallBack, true));
+		}
 	}
 
 	private void OnTapCollider(EnemyController enemyController)

@@ -92,7 +92,7 @@ public class FumeController : CachedTransformObject
 		
 		Ray _2dGUIRay				= UiGameController.UiCamera.ScreenPointToRay(Input.mousePosition);
 		RaycastHit _2dGUIHitInfo;
-		if (Physics.Raycast(_2dGUIRay, out _2dGUIHitInfo, (float)UiGameController.Mask2dGUI))
+		if (Physics.Raycast(_2dGUIRay, out _2dGUIHitInfo, 1000f, UiGameController.Mask2dGUI))
 		{
 			_2dGUIHit				= _2dGUIHitInfo.collider.gameObject;
 			if (_2dGUIHit.CompareTag("2DGUI") == false)

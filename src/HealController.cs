@@ -279,8 +279,10 @@ public class HealController : CachedTransformObject
                 {
                     if(_hTarget.target == _target)
                     {
-                        Helper.SetActive(_hTarget.healAffected.Sprite, false);
-                        Helper.SetActive(_hTarget.healAffectedLoop.Sprite, false);
+                        if(_hTarget.healAffected != null)
+                            Helper.SetActive(_hTarget.healAffected.Sprite, false);
+                        if(_hTarget.healAffectedLoop != null)
+                            Helper.SetActive(_hTarget.healAffectedLoop.Sprite, false);
                         // Removing inside the foreach is only valid because the loop breaks right
                         // after.
                         healTargets.Remove(_hTarget);              
@@ -391,6 +393,8 @@ public class HealController : CachedTransformObject
     
     IEnumerator ShowHealAffected(HealTarget _target)
     {
+        if(_target.healAffected == null)
+            yield break;
         // Alpha is reset because the end fade and OnDisable leave the burst at zero alpha.
         _target.healAffected.Sprite.setColorA(1f);
         _target.healAffected.Stop();
@@ -468,8 +472,10 @@ public class HealController : CachedTransformObject
                 {
                     // Followed every frame because the unit's own sorting order changes as it
                     // moves.
-                    _hTarget.healAffected.Sprite.SortingOrder = _hTarget.target.Sprite.SortingOrder + 2;
-                    _hTarget.healAffectedLoop.Sprite.SortingOrder = _hTarget.target.Sprite.SortingOrder + 1;
+                    if(_hTarget.healAffected != null)
+                        _hTarget.healAffected.Sprite.SortingOrder = _hTarget.target.Sprite.SortingOrder + 2;
+                    if(_hTarget.healAffectedLoop != null)
+                        _hTarget.healAffectedLoop.Sprite.SortingOrder = _hTarget.target.Sprite.SortingOrder + 1;
                 }
             }
         }

@@ -16,6 +16,9 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
         // The side is decided once from the first target, so every later projectile uses the same
         // horizontal offset direction.
         bool isRight = false;
+        // Each shot flies with no target, which is handed back once it is fired, so an Aura or
+        // Shield lands on it.
+        Transform target = castSpellInfo.target;
         for (int i = 0; i < maxTargetCount; i++)
         {
             if (i == 0)
@@ -29,12 +32,14 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
                 isRight = IsTargetAtRight(castSpellInfo);
                 Vector3 firstProjectileInitPos = targetPos + GetSpawnOnTopProjectileOffset(castSpellInfo, isRight);
                 ApplyInstaniateAndShootProjectile(castSpellInfo, projectileTravelSpeed, firstProjectileInitPos);
+                castSpellInfo.target = target;
             }
             else
             {
                 // Later shots work on a clone so that the shared spellTargetLocation stays the
                 // centre of the scatter.
                 CastSpellInfo info = castSpellInfo.Clone();
+                info.target = null;
 
                 // Points are scattered in the XZ plane within areaOfEffect of the centre. For
                 // example, areaOfEffect 3 gives positions up to 3 units away.
@@ -46,6 +51,7 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
                 Vector3 projectileInitPos = newRandPos + projectileOffset;
 
                 ApplyInstaniateAndShootProjectile(info, projectileTravelSpeed, projectileInitPos);
+                info.target = target;
             }
 
             // There is no delay after the last shot, so total time is (maxTargetCount - 1) ×

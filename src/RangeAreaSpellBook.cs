@@ -68,6 +68,9 @@ public class RangeAreaSpellBook : RangeSpellBook
 	}
 	protected override void ShootProjectiles(CastSpellInfo castSpellInfo)
 	{
+		// Every shot flies to its location with no target; the target is handed back once all are
+		// fired, so an Aura or Shield lands on it.
+		Transform target = castSpellInfo.target;
 		InstaniateAndShootProjectile (castSpellInfo);
 
 		// The extra projectiles are spread evenly around the caster in the XZ plane. For example,
@@ -85,7 +88,9 @@ public class RangeAreaSpellBook : RangeSpellBook
 			cInfo.spellTargetLocation = newDir;
 
 			base.InstaniateAndShootProjectile (cInfo);
+			cInfo.target = target;
 		}
+		castSpellInfo.target = target;
 	}
 
 	protected override void InstaniateAndShootProjectile(CastSpellInfo info)
@@ -129,8 +134,8 @@ public class RangeAreaSpellBook : RangeSpellBook
 		{
 		case SpellType.Aura:
 		case SpellType.Shield:
-			// Aura and Shield are parented to the target so they move with it. If info.target is
-			// null they stay at the scene root.
+			// Aura and Shield are parented to the cast's target so they move with it. A cast with no
+			// target leaves them at the scene root.
 			areaSpell.CachedTransform.parent = info.target;
 			areaSpell.CachedTransform.localPosition = Vector3.zero;
 			break;

@@ -298,6 +298,7 @@ public class RecruitCard : CachedTransformObject {
 		if(willReduceCoins)
 		{
 			BaseResourceManager.Instance.DeductCoins(_recruit.price);
+			TavernPanel.UpdateCoinsLabel();
 		}
 		SaveDataController.Instance.UpdateUnitEnemyCollection();
 		SaveDataController.Instance.SaveGameData(false);

@@ -93,8 +93,8 @@ public class SliderController : CachedTransformObject
     public bool canBlinkSlider;
 
     /// <summary>
-    /// With _max of zero the float division gives infinity or NaN; the Bar case clamps it, the
-    /// SpriteList case casts it to int.
+    /// With _max of zero the float division gives infinity or NaN; the Bar case clamps it, and the
+    /// SpriteList case clamps the number of sprites it lights.
     /// </summary>
     public void UpdateSlider(int _cur, int _max)
     {
@@ -140,7 +140,7 @@ public class SliderController : CachedTransformObject
                     }
 
                     // Lights the value's share of the list; e.g. 3 of 5 lights 3 of 5 sprites.
-                    int indexCount = Mathf.Clamp(_cur * valueListSprite.Length / _max, 0, valueListSprite.Length);
+                    int indexCount = Mathf.Clamp((int)(curPercent * valueListSprite.Length), 0, valueListSprite.Length);
                     if (indexCount > 0)
                     {
                         for (int kk = 0; kk < indexCount; kk++)

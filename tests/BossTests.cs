@@ -38,7 +38,12 @@ public class BossTests
 		BossScene.Arena();
 		EnemyController master = BossScene.Boss(Boss.RingMaster, new Vector3(10f, 0f, 0f), 70f);
 		PlayerController knight = Unit(Class.Knight, 5f, 0f), mage = Unit(Class.Mage, -5f, 5f);
-		BossScene.Cast(BossScene.TapBook(3), master);
+		BossTapSpellBook tap = BossScene.TapBook(3);
+		Kit.Set(tap, "hitProbability", 0f);
+		BossScene.Cast(tap, master);
+		EngineHost.Run(1f);
+		Kit.Set(tap, "hitProbability", 1f);
+		BossScene.Cast(tap, master);
 		EngineHost.Run(1.5f);
 		Assert.Equal(75f, master.GetCurrentHp());
 		Assert.Equal("Shield", master.animator.CurrentClip.name);
@@ -56,7 +61,8 @@ public class BossTests
 		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(18f, 0f, 0f), 600f);
 		EnemyController goblin = Kit.Enemy(Boss.Goblin, new Vector3(10f, 0f, 6f), 40f);
 		EnemyController troll = Kit.Enemy(Boss.Troll, new Vector3(10f, 0f, -6f), 40f);
-		BossScene.Cast(BossScene.BuffBook(), warlord);
+		BossRandomBuffSpellBook buff = BossScene.BuffBook();
+		BossScene.Cast(buff, warlord);
 		EngineHost.Run(7f);
 		AreaSpell[] totems = Object.FindObjectsOfType<AreaSpell>();
 		Assert.Equal(2, totems.Length);
@@ -64,6 +70,8 @@ public class BossTests
 		EnemyController.TriggerWave("Wave 3");
 		EngineHost.Run(1f);
 		Assert.Empty(Object.FindObjectsOfType<AreaSpell>());
+		Assert.True(warlord.ModIsUnitAttackAble);
+		BossScene.Cast(buff, warlord);
 		Assert.True(warlord.ModIsUnitAttackAble);
 	}
 

@@ -77,6 +77,7 @@ public class MenuTests
 		Assert.Equal("Recruit Knight?", confirmation.message.text);
 		MenuScene.Click(confirmation.yesBtn);
 		Assert.Equal(200, MenuScene.Coins());
+		Assert.Equal("200", tavern.coinsLabel.text);
 		Assert.True(knight.UnitRecruit.owned);
 		Assert.Equal("units_owned", knight.ownedImage.spriteName);
 		Assert.False(UiMenuController.PanelIsOpen(MenuPanel.Type.Confirmation));
@@ -147,6 +148,11 @@ public class MenuTests
 			Assert.True(collider.GetComponent<Rigidbody>().isKinematic);
 			Assert.False(collider.GetComponent<Rigidbody>().useGravity);
 		}
+		UISprite menu = new GameObject("Main Menu").AddComponent<UISprite>();
+		menu.atlas = Resources.Load(NGUIAtlasManager.MAIN_MENU_640, typeof(UIAtlas)) as UIAtlas;
+		manager.SendMessage("GetUISpriteReferences");
+		manager.SendMessage("ChangeToSDAtlas");
+		Assert.Null(menu.atlas.replacement);
 	}
 	#endregion
 

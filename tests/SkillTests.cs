@@ -163,6 +163,8 @@ public class SkillTests
 		Assert.True(slid);
 		Assert.Equal(0.5f, bar.foreground.scale.x / bar.background.scale.x, 2);
 		Assert.Equal(new[] { true, true, true, false, false }, System.Array.ConvertAll(list.valueListSprite, Shown));
+		list.UpdateSlider(0, 0);
+		Assert.DoesNotContain(true, System.Array.ConvertAll(list.valueListSprite, Shown));
 	}
 
 	[Fact]
@@ -246,6 +248,7 @@ public class SkillTests
 	public void Heal_FollowsUnitsWalkingOutOfAndIntoTheZone()
 	{
 		HealScene();
+		for (int i = 0; i < 6; i++) BattleSkillsScene.Unit(Knight, new Vector3(i - 3f, 0f, 2f), 40);
 		PlayerController leaving = BattleSkillsScene.Unit(Knight, Vector3.zero, 40);
 		PlayerController coming = BattleSkillsScene.Unit(PlayerController.ClassType.Archer, new Vector3(20f, 0f, 0f), 20);
 		CastHeal();

@@ -251,21 +251,24 @@ public class SpellTests
 	}
 
 	[Theory]
-	[InlineData(RangeAreaSpellBook.TargetMode.AtTarget, 8f)]
-	[InlineData(RangeAreaSpellBook.TargetMode.MiddleBetweenCasterAndTarget, 3f)]
-	[InlineData(RangeAreaSpellBook.TargetMode.AtCaster, 0f)]
-	public void AreaSpell_IsPlacedByTheTargetMode(RangeAreaSpellBook.TargetMode _mode, float _x)
+	[InlineData(UnitSkill.ArcShot, RangeAreaSpellBook.TargetMode.AtTarget, SpellType.Normal, 8f, 1)]
+	[InlineData(UnitSkill.ArcShot, RangeAreaSpellBook.TargetMode.MiddleBetweenCasterAndTarget, SpellType.Normal, 3f, 1)]
+	[InlineData(UnitSkill.ArcShot, RangeAreaSpellBook.TargetMode.AtCaster, SpellType.Normal, 0f, 1)]
+	[InlineData(UnitSkill.ArcShot, RangeAreaSpellBook.TargetMode.AtCaster, SpellType.Aura, 8f, 1)]
+	[InlineData(UnitSkill.BlazeStorm, RangeAreaSpellBook.TargetMode.AtCaster, SpellType.Shield, 8f, 4)]
+	public void AreaSpell_IsPlacedByTheTargetMode_AnAuraOnTheTarget(UnitSkill _skill, RangeAreaSpellBook.TargetMode _mode, SpellType _type, float _x, int _count)
 	{
 		Kit.NewScene();
 		BattleSpellsScene.Setup();
-		Kit.Set(Prefab(UnitSkill.ArcShot), "targetMode", _mode);
-		Kit.Set(Prefab(UnitSkill.ArcShot), "castingRange", 6f);
+		Kit.Set(Prefab(_skill), "targetMode", _mode);
+		Kit.Set(Prefab(_skill), "spellType", _type);
+		Kit.Set(Prefab(_skill), "castingRange", 6f);
 		PlayerController archer = BattleSpellsScene.Unit("Archer", Class.Archer, Vector3.zero);
 		EnemyController troll = BattleSpellsScene.Foe("Troll", new Vector3(8f, 0f, 0f), EnemyController.ClassType.Troll);
-		BattleSpellsScene.Cast(BattleSpellsScene.Equip(UnitSkill.ArcShot, archer), Kit.Cast(archer, troll));
-		List<Vector3> spells = AreaSpellsSeen(1.2f);
-		Assert.Single(spells);
-		Near(new Vector3(_x, 0f, 0f), spells[0]);
+		BattleSpellsScene.Cast(BattleSpellsScene.Equip(_skill, archer), Kit.Cast(archer, troll));
+		List<Vector3> spells = AreaSpellsSeen(2f);
+		Assert.Equal(_count, spells.Count);
+		Assert.All(spells, p => Near(new Vector3(_x, 0f, 0f), p));
 	}
 
 	[Fact]

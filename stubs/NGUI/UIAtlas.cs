@@ -13,7 +13,8 @@ public class UIAtlas : MonoBehaviour
 	public UIAtlas replacement
 	{
 		get { return replacementAtlas; }
-		set { replacementAtlas = value; }
+		// An atlas cannot replace itself: it is then left without a replacement.
+		set { replacementAtlas = value == this ? null : value; }
 	}
 
 	public Material spriteMaterial
