@@ -4,7 +4,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public int pixelWidth { get; set; } = 1280;
@@ -50,7 +49,6 @@ namespace UnityEngine
 		{
 			base.CopyEngineState(source);
 			Camera c = (Camera)source;
-			orthographic = c.orthographic;
 			orthographicSize = c.orthographicSize;
 			nearClipPlane = c.nearClipPlane;
 			pixelWidth = c.pixelWidth;
