@@ -168,12 +168,7 @@ public class ElderTrollMultiRangeAreaSpellBook : MultiRangeAreaSpellBook
 		{
 			return GetInitPos(info, CAST_SPELL_POS, SHOOT_POS);
 		}
-		Vector3 offset = spawnOnTopProjectileOffset;
-		if (info.caster.position.x - info.spellTargetLocation.x > 0)
-		{
-			offset.x = -offset.x;
-		}
-		return info.spellTargetLocation + offset;
+		return info.spellTargetLocation + GetSpawnOnTopProjectileOffset(info, IsTargetAtRight(info));
 	}
 
 	/// <summary>

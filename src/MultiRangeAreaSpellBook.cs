@@ -63,7 +63,7 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
         }
     }
 
-    private Vector3 GetSpawnOnTopProjectileOffset(CastSpellInfo info, bool isRight)
+    protected Vector3 GetSpawnOnTopProjectileOffset(CastSpellInfo info, bool isRight)
     {
         if (!isRight)
         {
@@ -75,7 +75,7 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
     /// <summary>
     /// A target straight above or below the caster, with equal x, counts as being on the right.
     /// </summary>
-    private bool IsTargetAtRight(CastSpellInfo info)
+    protected bool IsTargetAtRight(CastSpellInfo info)
     {
         if (info.caster.position.x - info.spellTargetLocation.x <= 0)
         {
