@@ -20,7 +20,7 @@ public class BossRandomBuffSpellBook : MeleeSpellBook
 
 	/// <summary>
 	/// Set by the boss wave-trigger event to end the totem phase early; reset on enable so a pooled
-	/// instance starts fresh.
+	/// instance starts fresh, and on each cast.
 	/// </summary>
 	private bool forceBreak;
 
@@ -45,6 +45,7 @@ public class BossRandomBuffSpellBook : MeleeSpellBook
 
 		// Restored only at the end of Activate; a refused cast leaves the boss as it was.
 		boss.ModIsUnitAttackAble = false;
+		forceBreak = false;
 		boss.OnWaveTriggeredEvent += OnWaveTriggeredEvent;
 
 		if (coolDown > 0f)
@@ -68,10 +69,14 @@ public class BossRandomBuffSpellBook : MeleeSpellBook
 
 		while(true)
 		{
-			// The boss can be destroyed while this coroutine is suspended; the loop then ends
-			// without clearing the totems.
+			// The boss can be destroyed while this coroutine is suspended; the loop then clears the
+			// totems and ends.
 			if (boss == null)
+			{
+				if (totemAreaSpell) totemAreaSpell.DestroySpell();
+				if (powerfulTotemAreaSpell) powerfulTotemAreaSpell.DestroySpell();
 				break;
+			}
 
 			boss.SetFacingScale(SummonerController.Get.CachedTransform.position);
 
@@ -171,9 +176,8 @@ public class BossRandomBuffSpellBook : MeleeSpellBook
 			}
 		}
 
-		// Reads the caster again instead of using boss; this throws if the caster was destroyed
-		// during the spell.
-		castSpellInfo.caster.GetComponent<EnemyController>().ModIsUnitAttackAble = true;
+		// Skipped when the boss was destroyed during the spell.
+		if (boss != null) boss.ModIsUnitAttackAble = true;
 	}
 
 	private EnemyController GetLowestHpEnemy(BetterList<EnemyController> enemies)

@@ -78,8 +78,7 @@ public class BossTapSpellBook : BaseSpellBook
 				yield return new WaitForSeconds(animationTime);
 			}
 
-			// animator is checked for null above, but this call is not guarded.
-			animator.Play(channelingAnimation);
+			if (animator != null) animator.Play(channelingAnimation);
 
 			GameObject tapHere = GOKHelper.ShowFingerTap(castSpellInfo.caster.transform);
 
@@ -117,7 +116,7 @@ public class BossTapSpellBook : BaseSpellBook
 							yield return StartCoroutine (spellBook.Activate(newInfo, OnErrorCallBack));
 
 							LeanTween.delayedCall (30, () => {
-								if (this != null)
+								if (spellBook != null)
 								{
 									ObjectPoolController.Destroy(spellBook.gameObject);
 								}

@@ -37,10 +37,13 @@ public class ChannelSpellBook : BaseSpellBook
 		}
 
 		// Channel before casting
-		animator.Stop ();
 		// The channel clip plays for channelTime seconds whatever its own length is, and then the
 		// cast clip takes over.
-		animator.Play (channelAnim);
+		if (animator != null)
+		{
+			animator.Stop ();
+			animator.Play (channelAnim);
+		}
 		yield return new WaitForSeconds (channelTime);
 
 		#region animation trigger

@@ -93,6 +93,7 @@ public class ComicPanel : CachedTransformObject
 				// The string name must match the one used to start the coroutine, or the stop has
 				// no effect.
 				comic.StopCoroutine("WaitThenShowComic");
+				comic.isWaiting = false;
 				comic.enabled = false;
 			}
 		}

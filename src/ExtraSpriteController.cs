@@ -117,6 +117,8 @@ public class ExtraSpriteController : MonoBehaviour
             {
                 CachedGameObject.SetActive(true);
                 Helper.SetActive(animatedSprite, true);
+                // An earlier clip's wait is dropped, so it cannot hide this one partway through.
+                StopAllCoroutines();
                 StartCoroutine(PlayAnim(_animName, _disableOnAnimEnd));
             }
             else if (_disableOnAnimEnd)

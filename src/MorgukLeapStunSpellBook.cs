@@ -66,11 +66,12 @@ public class MorgukLeapStunSpellBook : BossAreaSpellBook
         castSpellInfo = GenerateCastSpellInfo(castSpellInfo);
 
         EnemyController boss = castSpellInfo.caster.GetComponent<EnemyController>();
-        // Set before the cast check, so a failed cast leaves the boss unattackable.
-        boss.ModIsUnitAttackAble = false;
 
         if (!AbleToCastSpell(castSpellInfo, OnErrorCallBack))
             yield break;
+
+        // Set after the cast check, so a refused cast leaves the boss attackable.
+        boss.ModIsUnitAttackAble = false;
 
         // starting to cast spell
         isCoolDowning = true;
@@ -82,13 +83,13 @@ public class MorgukLeapStunSpellBook : BossAreaSpellBook
 
         int jumpRound = 0;
 
-        VectorScaleTween lineTween;
         while (jumpRound < totalJumpRound)
         {
             Vector3 targetPos = GetTargetPos(castSpellInfo, boss.CachedTransform.position);
 
             boss.SetFacingScale(targetPos);
-            lineTween = null;
+            // One per round, so the delayed shrink below keeps this round's marker.
+            VectorScaleTween lineTween = null;
 
             Vectrosity.VectorLine line = SelfCreatedSingleton<CircleRangeFactory>.Instance
             .CreateEllipse("line", 0.01f, Color.red, 40, null);
@@ -179,7 +180,7 @@ public class MorgukLeapStunSpellBook : BossAreaSpellBook
             //  destory after seconds
             LeanTween.delayedCall(30, delegate()
             {
-                if (this)
+                if (spellBook != null)
                     ObjectPoolController.Destroy(spellBook.gameObject);
             });
 

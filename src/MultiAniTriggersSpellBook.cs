@@ -62,7 +62,7 @@ public class MultiAniTriggersSpellBook : BaseSpellBook
 		yield return StartCoroutine (ApplyAnimationTriggerSpellEffect (castSpellInfo, caster, target, animator));
 		
 		// Back to idle animation
-		animator.Play ("Idle");
+		if (animator != null) animator.Play ("Idle");
 
 		yield return StartCoroutine (ActivateBaseSpellBook (castSpellInfo, OnErrorCallBack, true));
 	}
@@ -135,14 +135,13 @@ public class MultiAniTriggersSpellBook : BaseSpellBook
 				if (unitEndAnimationName != string.Empty)
 				{
 					animator.Play (unitEndAnimationName);
-					// This handler is never removed here, so every cast adds one more subscription
-					// to the animator.
+					// Removed once the end trigger is found or the wait times out.
 					animator.AnimationEventTriggered += EndAnimationEventTriggered;
 
 					float endAnimationTime = Time.time;
-					// This loop has no timeout. If the end clip has no frame event named
-					// INFLICT_DMG_TRIGGER_NAME, the coroutine waits forever.
-					while (true)
+					// Waits for the INFLICT_DMG_TRIGGER_NAME frame of the end clip, at most
+					// waitForAnimationTimeout.
+					while (Time.time - endAnimationTime < waitForAnimationTimeout)
 					{
 						if (animationTriggered) 
 						{
@@ -152,6 +151,7 @@ public class MultiAniTriggersSpellBook : BaseSpellBook
 						}
 						yield return null;
 					}
+					animator.AnimationEventTriggered -= EndAnimationEventTriggered;
 					yield return StartCoroutine (ApplySpellEffectOnTarget(castSpellInfo, caster, target, unitEndAnimationSpellEffect));
 					
 					endAnimationTime = Time.time - endAnimationTime;
@@ -187,10 +187,8 @@ public class MultiAniTriggersSpellBook : BaseSpellBook
 		// from other clips are ignored.
 		if (clipName.Length == animationName.Length && clipName.Equals(animationName))
 		{
-			// This reads aniSpellEffects at triggerCount, so an event arriving after every entry
-			// has fired would index past the end of the array.
-			string triggerName = aniSpellEffects[triggerCount].triggerName;
-			if (clip.GetFrame(frameCount).eventInfo.Equals(triggerName))
+			// An event arriving after every entry has fired, before the handler is removed, is ignored.
+			if (triggerCount < aniSpellEffects.Length && clip.GetFrame(frameCount).eventInfo.Equals(aniSpellEffects[triggerCount].triggerName))
 			{
 				animationTriggered = true;
 			}

@@ -126,7 +126,7 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
         // wait end of animation
         if (animator != null && animationName != string.Empty)
         {
-            float animationTime = animator.ClipTimeSeconds - animationTriggerTime;
+            float animationTime = Helper.ClipLength(animator, animationName) - animationTriggerTime;
             yield return new WaitForSeconds(animationTime);
         }
 

@@ -172,6 +172,10 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
     {
         foreach (UISprite sprite in sprites)
         {
+            if (sprite.atlas == null)
+            {
+                continue;
+            }
             sprite.atlas = GetRefAtlas(sprite.atlas.name, sprite.atlas);
         }
     }
@@ -182,8 +186,8 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
         {
             // Matching is by substring, so the first entry in list order whose reference name
             // contains the given name wins. Reordering RefAtlasInfos can change which atlas is
-            // chosen.
-            if (atlasInfo.referenceAtlases.name.Contains(name))
+            // chosen. An entry whose reference atlas did not load is skipped.
+            if (atlasInfo.referenceAtlases != null && atlasInfo.referenceAtlases.name.Contains(name))
             {
                 return atlasInfo.referenceAtlases;
             }
@@ -238,6 +242,10 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
     {
         foreach (UISprite sprite in sprites)
         {
+            if (sprite.atlas == null)
+            {
+                continue;
+            }
             sprite.atlas.replacement = GetAtlas(sprite.atlas.name, "_HD", sprite.atlas.replacement);
         }
     }
@@ -251,7 +259,11 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
         foreach (UISprite sprite in sprites)
         {
             // This clears the texture on the shared replacement material. RefillTexture puts it
-            // back by loading it from Resources.
+            // back by loading it from Resources. Sprites with no replacement are skipped.
+            if (sprite.atlas == null || sprite.atlas.replacement == null)
+            {
+                continue;
+            }
             sprite.atlas.replacement.spriteMaterial.mainTexture = null;
         }
     }
@@ -263,7 +275,11 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
         foreach (UISprite sprite in sprites)
         {
             // The texture variant follows the replacement's name, so refilling restores whichever
-            // of the SD or HD atlases was last applied.
+            // of the SD or HD atlases was last applied. Sprites with no replacement are skipped.
+            if (sprite.atlas == null || sprite.atlas.replacement == null)
+            {
+                continue;
+            }
             if (sprite.atlas.replacement.name.Contains("_HD"))
             {
                 sprite.atlas.replacement.spriteMaterial.mainTexture = GetAtlasTexture(sprite.atlas.name, "_HD") as Texture;
@@ -279,7 +295,7 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
     {
         foreach (UIAtlasInfo atlasInfo in RefAtlasInfos)
         {
-            if (atlasInfo.referenceAtlases.name.Equals(name))
+            if (atlasInfo.referenceAtlases != null && atlasInfo.referenceAtlases.name.Equals(name))
             {
                 // The texture is loaded from the same Resources path and suffix as the atlas
                 // variant.

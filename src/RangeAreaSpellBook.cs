@@ -58,7 +58,7 @@ public class RangeAreaSpellBook : RangeSpellBook
 		// wait end of animation
 		if (animator != null && animationName != string.Empty)
 		{
-			float animationTime = animator.ClipTimeSeconds - animationTriggerTime;
+			float animationTime = Helper.ClipLength(animator, animationName) - animationTriggerTime;
 			yield return new WaitForSeconds (animationTime);
 		}
 		

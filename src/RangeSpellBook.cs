@@ -112,7 +112,8 @@ public class RangeSpellBook : BaseSpellBook
 
     protected virtual void InstaniateAndShootProjectile(CastSpellInfo info)
     {
-        ApplyInstaniateAndShootProjectile(info, this.projectileTravelSpeed);
+        // A projectile from the top starts spawnOnTopProjectileOffset above its landing point.
+        ApplyInstaniateAndShootProjectile(info, this.projectileTravelSpeed, GetTargetPos(info) + spawnOnTopProjectileOffset);
     }
 
     /// <summary>

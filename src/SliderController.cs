@@ -110,7 +110,7 @@ public class SliderController : CachedTransformObject
                 curPercent = Mathf.Clamp01(curPercent);
 
                 // A new tween starts only when the target width differs from the current width;
-                // otherwise a full value hides the bar.
+                // otherwise a full value hides the bar and stops the tween.
                 float fgScaleX = background.scale.x * curPercent;
                 if (foreground.scale.x != fgScaleX)
                 {
@@ -120,7 +120,11 @@ public class SliderController : CachedTransformObject
                 }
                 else
                 {
-                    if (_cur >= _max) EnableForegroundAndBackground(false);
+                    if (_cur >= _max)
+                    {
+                        EnableForegroundAndBackground(false);
+                        enabled = false;
+                    }
                 }
 
                 // Blinks below a quarter but not at zero, so an emptied bar stops blinking.

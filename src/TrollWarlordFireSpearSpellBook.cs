@@ -14,12 +14,12 @@ public class TrollWarlordFireSpearSpellBook : ElderTrollMultiRangeAreaSpellBook 
 	{
 		EnemyController boss = ((Component)castSpellInfo.caster).
 			GetComponent<EnemyController>();
-		// The boss is unattackable during the barrage; only the completion path at the end
-		// re-enables it, so an early yield break leaves it false.
-		boss.ModIsUnitAttackAble = false;
 		tk2dSpriteAnimator animator = castSpellInfo.animator;
 		castSpellInfo = GenerateCastSpellInfo(castSpellInfo);
 		if (!AbleToCastSpell(castSpellInfo, OnErrorCallBack)) { yield break; }
+		// The boss is unattackable during the barrage; the completion path at the end re-enables
+		// it, and a refused cast leaves it as it was.
+		boss.ModIsUnitAttackAble = false;
 		// Cooldown starts even when coolDown is zero, unlike the melee actions.
 		isCoolDowning = true;
 		if (delay > 0) { yield return new WaitForSeconds(delay); }

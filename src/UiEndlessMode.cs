@@ -34,8 +34,8 @@ public class UiEndlessMode : Singleton<UiEndlessMode>
 		
 		nextScore = _score;
 		
-		// Duration scales with the gap, e.g. 0 to 500 at .01 per unit takes 5 seconds.
-		float	time = (nextScore - curScore) * scoreTweenPerUnit;
+		// Duration scales with the gap either way, e.g. 0 to 500 at .01 per unit takes 5 seconds.
+		float	time = Mathf.Abs(nextScore - curScore) * scoreTweenPerUnit;
 		
 		scoreTween = LeanTween.value(CachedGameObject, UpdateScore,
 				(float)curScore, (float)nextScore, time).uniqueId;

@@ -73,6 +73,10 @@ public class BossTests
 		Assert.True(warlord.ModIsUnitAttackAble);
 		BossScene.Cast(buff, warlord);
 		Assert.True(warlord.ModIsUnitAttackAble);
+		EngineHost.Run(5f);
+		BossScene.Cast(buff, warlord);
+		EngineHost.Run(8f);
+		Assert.Equal(2, Object.FindObjectsOfType<AreaSpell>().Length);
 	}
 
 	[Fact]
@@ -103,10 +107,13 @@ public class BossTests
 		BossScene.Arena(new Vector3(-20f, 0f, 20f));
 		EnemyController morguk = BossScene.Boss(Boss.Morguk, new Vector3(30f, 0f, 0f), 700f, Kit.Clip("Channel", 6, 10f), Kit.Clip("Leap", 6, 10f, 5));
 		PlayerController tanker = Unit(Class.Tanker, 18f, 0f), archer = Unit(Class.Archer, 0f, 10f), mage = Unit(Class.Mage, -5f, -5f);
-		BossScene.Cast(BossScene.LeapBook(), morguk);
+		MorgukLeapStunSpellBook leap = BossScene.LeapBook();
+		BossScene.Cast(leap, morguk);
 		EngineHost.Run(4f);
 		Assert.Equal(new[] { 100, 85, 85 }, new[] { tanker.Health, archer.Health, mage.Health });
 		Assert.True(Vector3.Distance(morguk.transform.position, mage.transform.position) < 5f);
+		BossScene.Cast(leap, morguk);
+		Assert.True(morguk.ModIsUnitAttackAble);
 	}
 
 	[Fact]
@@ -116,12 +123,16 @@ public class BossTests
 		BossScene.Arena(new Vector3(-10f, 0f, 0f));
 		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(25f, 0f, 0f), 600f);
 		PlayerController[] party = { Unit(Class.Knight, 5f, 4f), Unit(Class.Archer, 3f, -5f), Unit(Class.Mage, 10f, 0f) };
-		BossScene.Cast(BossScene.SpearBook(), warlord);
+		TrollWarlordFireSpearSpellBook spears = BossScene.SpearBook();
+		Kit.Set(spears, "coolDown", 10f);
+		BossScene.Cast(spears, warlord);
 		int rings = BossScene.WatchRings(6f).Count;
 		int damage = 0;
 		foreach (PlayerController unit in party) damage += 100 - unit.Health;
 		Assert.Equal(6, rings);
 		Assert.Equal(60, damage);
+		BossScene.Cast(spears, warlord);
+		Assert.True(warlord.ModIsUnitAttackAble);
 	}
 
 	[Fact]

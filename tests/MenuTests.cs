@@ -153,6 +153,15 @@ public class MenuTests
 		manager.SendMessage("GetUISpriteReferences");
 		manager.SendMessage("ChangeToSDAtlas");
 		Assert.Null(menu.atlas.replacement);
+		new GameObject("Blank").AddComponent<UISprite>();
+		((BetterList<UIAtlasInfo>)Kit.Get(manager, "RefAtlasInfos"))[0].referenceAtlases = null;
+		manager.SendMessage("GetUISpriteReferences");
+		string output = Printed.While(() =>
+		{
+			foreach (string command in new[] { "ChangeToHDAtlas", "StripEmptyTexture", "RefillTexture" }) manager.SendMessage(command);
+		});
+		Assert.DoesNotContain("Exception", output);
+		Assert.Equal("Comic_OP_HD", comic.atlas.spriteMaterial.mainTexture.name);
 	}
 	#endregion
 

@@ -154,6 +154,9 @@ public class SkillTests
 		Kit.Stage();
 		SliderController bar = BattleSkillsScene.Bar(Kit.Object("Unit").transform);
 		SliderController list = BattleSkillsScene.Bar(Kit.Object("Mana").transform, 5);
+		bar.UpdateSlider(100, 100);
+		EngineHost.Frame();
+		Assert.False(Shown(bar.foreground));
 		bool slid = false;
 		bar.onSlided += () => slid = true;
 		bar.UpdateSlider(50, 100);

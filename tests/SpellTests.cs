@@ -125,6 +125,11 @@ public class SpellTests
 		Assert.Equal(40, knight.Health);
 		EngineHost.Run(1.5f);
 		Assert.Equal(new[] { 80, 40 }, new[] { knight.Health, mage.Health });
+		CastSpellInfo info = Kit.Cast(priest);
+		info.animator = null;
+		BattleSpellsScene.Cast(BattleSpellsScene.Equip(UnitSkill.Bless, priest), info);
+		EngineHost.Run(1.6f);
+		Assert.Equal(100, knight.Health);
 	}
 
 	static EnemyController StrikeWith(params int[] _eventFrames)
@@ -314,6 +319,63 @@ public class SpellTests
 		Assert.Equal(80f, goblin.GetCurrentHp());
 		EngineHost.Run(1f);
 		Assert.Equal(60f, goblin.GetCurrentHp());
+	}
+
+	[Fact]
+	public void MultiTriggerSpell_FinishesWithoutAnEndTriggerOrAnAnimator()
+	{
+		Kit.NewScene();
+		BattleSpellsScene.Setup();
+		EnemyController goblin = StrikeWith(1, 5, 9);
+		PlayerController archer = UnityEngine.Object.FindObjectOfType<PlayerController>();
+		archer.GetComponent<tk2dSpriteAnimator>().GetClipByName("Bow Down").frames[3].eventInfo = "";
+		EngineHost.Run(5.5f);
+		Assert.Equal(50f, goblin.GetCurrentHp());
+		Assert.Equal("Idle", archer.GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+		BaseSpellBook book = archer.GetComponentInChildren<MultiAniTriggersSpellBook>();
+		CastSpellInfo info = Kit.Cast(archer, goblin);
+		info.animator = null;
+		BattleSpellsScene.Cast(book, info);
+		EngineHost.Run(1.1f);
+		BattleSpellsScene.Cast(book, Kit.Cast(archer, goblin));
+		EngineHost.Run(0.5f);
+		Assert.Equal(40f, goblin.GetCurrentHp());
+	}
+
+	[Fact]
+	public void FromTopShot_FallsFromAboveItsLandingPoint()
+	{
+		Kit.NewScene();
+		BattleSpellsScene.Setup();
+		Kit.Set(Prefab(UnitSkill.ArcShot), "projectileType", ProjectileInfo.Type.MoveStraightFromTop);
+		Kit.Set(Prefab(UnitSkill.ArcShot), "spawnOnTopProjectileOffset", new Vector3(0f, 0f, 12f));
+		PlayerController archer = BattleSpellsScene.Unit("Archer", Class.Archer, new Vector3(-4f, 0f, 0f));
+		EnemyController troll = BattleSpellsScene.Foe("Troll", new Vector3(8f, 0f, 0f), EnemyController.ClassType.Troll);
+		BattleSpellsScene.Cast(BattleSpellsScene.Equip(UnitSkill.ArcShot, archer), Kit.Cast(archer, troll));
+		EngineHost.Frame();
+		BulletController shot = Array.Find(UnityEngine.Object.FindObjectsOfType<BulletController>(), b => b.enabled);
+		Assert.True(Vector3.Distance(new Vector3(8f, 0f, 12f), shot.transform.position) < 1f, "shot starts at " + shot.transform.position);
+		List<Vector3> spells = AreaSpellsSeen(2f);
+		Near(troll.transform.position, spells[0]);
+	}
+
+	[Theory]
+	[InlineData(UnitSkill.ArcShot, 1, 1f)]
+	[InlineData(UnitSkill.BlazeStorm, 2, 1.2f)]
+	public void AreaSpell_FinishesWhenTheCastClipEnds(UnitSkill _skill, int _shots, float _seconds)
+	{
+		Kit.NewScene();
+		BattleSpellsScene.Setup();
+		Kit.Set(Prefab(_skill), "animationName", "Cast");
+		Kit.Set(Prefab(_skill), "maxTargetCount", _shots);
+		PlayerController caster = BattleSpellsScene.Unit("Caster", Class.Mage, Vector3.zero);
+		EnemyController troll = BattleSpellsScene.Foe("Troll", new Vector3(8f, 0f, 0f), EnemyController.ClassType.Troll);
+		BaseSpellBook book = BattleSpellsScene.Equip(_skill, caster);
+		float done = -1f;
+		book.OnCastingSpellDone += _book => done = Time.time;
+		BattleSpellsScene.Cast(book, Kit.Cast(caster, troll));
+		EngineHost.Run(2f);
+		Assert.InRange(done, _seconds - 0.01f, _seconds + 0.1f);
 	}
 
 	[Fact]

@@ -41,18 +41,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		get { return currentClip; }
 	}
 
-	/// <summary>Seconds of the playhead within the current clip.</summary>
-	public float ClipTimeSeconds
-	{
-		get
-		{
-			if (currentClip == null) return 0f;
-			float length = currentClip.frames.Length / currentClip.fps;
-			if (currentClip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop && length > 0f) return playTime % length;
-			return playTime;
-		}
-	}
-
 	public int GetClipIdByName(string name)
 	{
 		for (int i = 0; i < clips.Length; ++i)
