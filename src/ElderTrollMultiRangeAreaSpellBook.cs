@@ -77,7 +77,7 @@ public class ElderTrollMultiRangeAreaSpellBook : MultiRangeAreaSpellBook
 				newInfo.spellTargetLocation = targetPos;
 				newInfo.areaOfEffect = projectileDamageArea;
 				newInfo.target = null;
-				Vector3 projectileInitPos = GetProjecileInitPos(newInfo);
+				Vector3 projectileInitPos = GetProjectileInitPos(newInfo);
 				VectorScaleTween redCircle = showRedCircle ? ShowRedCircle(targetPos, boss, 0.15f) : null;
 				if (boss != null)
 				{
@@ -91,7 +91,7 @@ public class ElderTrollMultiRangeAreaSpellBook : MultiRangeAreaSpellBook
 						UnityEngine.Random.Range(Helper.ClipLength(animator, animationName), maxWaitTimeBetweenProjectile));
 				}
 				MainController.PlayAudio_SoundEffect(projectileSpawnSound);
-				BulletController projectile = ApplyInstaniateAndShootProjectile(newInfo, projectileTravelSpeed, projectileInitPos);
+				BulletController projectile = ApplyInstantiateAndShootProjectile(newInfo, projectileTravelSpeed, projectileInitPos);
 				OnCastingSpellEvent();
 				if (useEffectOnTrigger)
 				{
@@ -162,7 +162,7 @@ public class ElderTrollMultiRangeAreaSpellBook : MultiRangeAreaSpellBook
 	/// For projectiles from the top: above the landing point, offset away from the caster's side;
 	/// otherwise the caster's shoot point.
 	/// </summary>
-	protected Vector3 GetProjecileInitPos(CastSpellInfo info)
+	protected Vector3 GetProjectileInitPos(CastSpellInfo info)
 	{
 		if (projectileType != ProjectileInfo.Type.MoveStraightFromTop)
 		{

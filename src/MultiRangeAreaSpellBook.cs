@@ -31,7 +31,7 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
                 Vector3 targetPos = castSpellInfo.spellTargetLocation;
                 isRight = IsTargetAtRight(castSpellInfo);
                 Vector3 firstProjectileInitPos = targetPos + GetSpawnOnTopProjectileOffset(castSpellInfo, isRight);
-                ApplyInstaniateAndShootProjectile(castSpellInfo, projectileTravelSpeed, firstProjectileInitPos);
+                ApplyInstantiateAndShootProjectile(castSpellInfo, projectileTravelSpeed, firstProjectileInitPos);
                 castSpellInfo.target = target;
             }
             else
@@ -50,7 +50,7 @@ public class MultiRangeAreaSpellBook : RangeAreaSpellBook
                 Vector3 projectileOffset = GetSpawnOnTopProjectileOffset(info, isRight);
                 Vector3 projectileInitPos = newRandPos + projectileOffset;
 
-                ApplyInstaniateAndShootProjectile(info, projectileTravelSpeed, projectileInitPos);
+                ApplyInstantiateAndShootProjectile(info, projectileTravelSpeed, projectileInitPos);
                 info.target = target;
             }
 

@@ -71,7 +71,7 @@ public class RangeAreaSpellBook : RangeSpellBook
 		// Every shot flies to its location with no target; the target is handed back once all are
 		// fired, so an Aura or Shield lands on it.
 		Transform target = castSpellInfo.target;
-		InstaniateAndShootProjectile (castSpellInfo);
+		InstantiateAndShootProjectile (castSpellInfo);
 
 		// The extra projectiles are spread evenly around the caster in the XZ plane. For example,
 		// 4 targets give 90°, 180° and 270° from the first direction.
@@ -87,17 +87,17 @@ public class RangeAreaSpellBook : RangeSpellBook
 			var cInfo = castSpellInfo.Clone();
 			cInfo.spellTargetLocation = newDir;
 
-			base.InstaniateAndShootProjectile (cInfo);
+			base.InstantiateAndShootProjectile (cInfo);
 			cInfo.target = target;
 		}
 		castSpellInfo.target = target;
 	}
 
-	protected override void InstaniateAndShootProjectile(CastSpellInfo info)
+	protected override void InstantiateAndShootProjectile(CastSpellInfo info)
 	{
 		info.spellTargetLocation = GetTargetSpellLocation (info.caster, info.target);
 		info.target = null;
-		base.InstaniateAndShootProjectile (info);
+		base.InstantiateAndShootProjectile (info);
 	}
 
 	private Vector3 GetTargetSpellLocation (Transform caster, Transform nearestTarget)

@@ -86,7 +86,7 @@ public class RangeSpellBook : BaseSpellBook
             // shared info.
             var projectileInfo = castSpellInfo.Clone();
             projectileInfo.target = nearestTarget;
-            InstaniateAndShootProjectile(projectileInfo);
+            InstantiateAndShootProjectile(projectileInfo);
         }
     }
 
@@ -106,22 +106,22 @@ public class RangeSpellBook : BaseSpellBook
         }
         else
         {
-            InstaniateAndShootProjectile(castSpellInfo);
+            InstantiateAndShootProjectile(castSpellInfo);
         }
     }
 
-    protected virtual void InstaniateAndShootProjectile(CastSpellInfo info)
+    protected virtual void InstantiateAndShootProjectile(CastSpellInfo info)
     {
         // A projectile from the top starts spawnOnTopProjectileOffset above its landing point.
-        ApplyInstaniateAndShootProjectile(info, this.projectileTravelSpeed, GetTargetPos(info) + spawnOnTopProjectileOffset);
+        ApplyInstantiateAndShootProjectile(info, this.projectileTravelSpeed, GetTargetPos(info) + spawnOnTopProjectileOffset);
     }
 
     /// <summary>
-    /// Applies the instaniate and shoot projectile.
+    /// Applies the instantiate and shoot projectile.
     /// </summary>
     /// <returns>The set projectile controller, remember to null check</returns>
     /// <param name="info">cast spell info</param>
-    protected virtual BulletController ApplyInstaniateAndShootProjectile(CastSpellInfo info, float projectileTravelSpeed, Vector3 initProjectilePos = default(Vector3))
+    protected virtual BulletController ApplyInstantiateAndShootProjectile(CastSpellInfo info, float projectileTravelSpeed, Vector3 initProjectilePos = default(Vector3))
     {
         var nearestTarget = info.target;
         float duration = 0;

@@ -54,7 +54,7 @@ public class TrollWarlordFireSpearSpellBook : ElderTrollMultiRangeAreaSpellBook 
 				newInfo.areaOfEffect = projectileDamageArea;
 				newInfo.target = null;
 				VectorScaleTween redCircle = null;
-				Vector3 firstProjectileInitPos = GetProjecileInitPos(newInfo);
+				Vector3 firstProjectileInitPos = GetProjectileInitPos(newInfo);
 				if (showRedCircle){					
 					// Marker shrink time comes from travel from the spawn point at half the
 					// projectile height.
@@ -73,7 +73,7 @@ public class TrollWarlordFireSpearSpellBook : ElderTrollMultiRangeAreaSpellBook 
 					yield return new WaitForSeconds(pace);
 				}
 				MainController.PlayAudio_SoundEffect(projectileSpawnSound);
-				BulletController projectile = ApplyInstaniateAndShootProjectile(newInfo,
+				BulletController projectile = ApplyInstantiateAndShootProjectile(newInfo,
 				                                                                projectileTravelSpeed, firstProjectileInitPos);
 				OnCastingSpellEvent();
 				if (useEffectOnTrigger) {
