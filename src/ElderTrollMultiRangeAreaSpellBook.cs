@@ -87,7 +87,7 @@ public class ElderTrollMultiRangeAreaSpellBook : MultiRangeAreaSpellBook
 				if (!useEffectOnTrigger)
 				{
 					yield return new WaitForSeconds(useCurve ?
-						shootProjectilePace.Evaluate((float)j) :
+						shootProjectilePace.Evaluate(j) :
 						UnityEngine.Random.Range(Helper.ClipLength(animator, animationName), maxWaitTimeBetweenProjectile));
 				}
 				MainController.PlayAudio_SoundEffect(projectileSpawnSound);

@@ -12,7 +12,7 @@ public class TrollWarlordFireSpearSpellBook : ElderTrollMultiRangeAreaSpellBook 
 	public override IEnumerator Activate(
 		CastSpellInfo castSpellInfo, Action<StaffErrorInfo> OnErrorCallBack)
 	{
-		EnemyController boss = ((Component)castSpellInfo.caster).
+		EnemyController boss = castSpellInfo.caster.
 			GetComponent<EnemyController>();
 		tk2dSpriteAnimator animator = castSpellInfo.animator;
 		castSpellInfo = GenerateCastSpellInfo(castSpellInfo);
@@ -66,7 +66,7 @@ public class TrollWarlordFireSpearSpellBook : ElderTrollMultiRangeAreaSpellBook 
 					// Curve mode indexes the pace curve by shot number j; otherwise the wait is
 					// random between one clip length and maxWaitTimeBetweenProjectile.
 					float pace = useCurve ?
-						shootProjectilePace.Evaluate((float)j) :
+						shootProjectilePace.Evaluate(j) :
 						UnityEngine.Random.Range(
 							Helper.ClipLength(animator, animationName),
 							maxWaitTimeBetweenProjectile);

@@ -23,7 +23,7 @@ public class TrollWarlordSlashSpellBook : MeleeSpellBook {
 		if (coolDown > 0) { isCoolDowning = true; }
 		if (delay > 0) { yield return new WaitForSeconds(delay); }
 
-		EnemyController boss = ((Component)castSpellInfo.caster).
+		EnemyController boss = castSpellInfo.caster.
 			GetComponent<EnemyController>();
 		// Set after the delay, so the boss can still be hit during it; an early exit before this
 		// leaves the flag untouched.
