@@ -81,11 +81,11 @@ public class RangeAreaSpellBook : RangeSpellBook
 			// This reads spellTargetLocation after the first shot has set it through the override
 			// below. The extra shots call the base method, so they keep these rotated points.
 			var dir = castSpellInfo.spellTargetLocation - castSpellInfo.caster.position;
-			var newDir = castSpellInfo.caster.position +  Quaternion.Euler(0, i * angle, 0) * dir;
+			var newTargetPos = castSpellInfo.caster.position +  Quaternion.Euler(0, i * angle, 0) * dir;
 
 			// Each rotated shot gets its own clone, so the first shot's location is not changed.
 			var cInfo = castSpellInfo.Clone();
-			cInfo.spellTargetLocation = newDir;
+			cInfo.spellTargetLocation = newTargetPos;
 
 			base.InstantiateAndShootProjectile (cInfo);
 			cInfo.target = target;

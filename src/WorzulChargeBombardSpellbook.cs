@@ -93,12 +93,12 @@ public class WorzulChargeBombardSpellbook : BossTunnelSpellBook
         {
             targetLocations.Clear();
 
-            Vector3 woruzPos = SummonerController.Get.CachedTransform.position;
+            Vector3 summonerPos = SummonerController.Get.CachedTransform.position;
             // Reads dirs[0..chargeCount-1], so dirs needs at least chargeCount entries or this
             // throws.
             for (int i = 0; i < chargeCount; ++i)
             {
-                Vector3 loc = dirs[i].normalized * travelDist + woruzPos;
+                Vector3 loc = dirs[i].normalized * travelDist + summonerPos;
                 targetLocations.Add(loc);
             }
             // Shuffled, then reordered so the base target comes first and the displaced first
@@ -106,15 +106,15 @@ public class WorzulChargeBombardSpellbook : BossTunnelSpellBook
             GOKHelper.Shuffle(targetLocations);
 
             // let target location be srouned by four directions
-            Vector3 thatLocation = base.GetTargetLocation(info);
+            Vector3 nearestLocation = base.GetTargetLocation(info);
             Vector3 lastTargetLocation = targetLocations[0];
 
             targetLocations.Remove(lastTargetLocation);
             // If the base target is not one of the generated points, nothing is removed here and
             // the list grows by one, so only the first chargeCount entries are used.
-            targetLocations.Remove(thatLocation);
+            targetLocations.Remove(nearestLocation);
 
-            targetLocations.Insert(0, thatLocation);
+            targetLocations.Insert(0, nearestLocation);
             targetLocations.Add(lastTargetLocation);
 
             locationCount = 0;
