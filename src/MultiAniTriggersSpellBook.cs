@@ -200,8 +200,7 @@ public class MultiAniTriggersSpellBook : BaseSpellBook
 		string clipName = clip.name;
 		if (clipName.Length == unitEndAnimationName.Length && clipName.Equals(unitEndAnimationName))
 		{
-			string triggerName = INFLICT_DMG_TRIGGER_NAME;
-			if (clip.GetFrame(frameCount).eventInfo.Equals(triggerName))
+			if (clip.GetFrame(frameCount).eventInfo.Equals(INFLICT_DMG_TRIGGER_NAME))
 			{
 				animationTriggered = true;
 			}

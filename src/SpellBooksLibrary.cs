@@ -63,8 +63,7 @@ public class SpellBooksLibrary : Singleton<SpellBooksLibrary> {
 		int index = 0;
 		foreach(UnitSkill skill in unitSkills)
 		{
-			BaseSpellBook spellBook = this.GetSpellBook(skill);
-			spellBooks[index] = spellBook;
+			spellBooks[index] = this.GetSpellBook(skill);
 			index ++;
 		}
 		return spellBooks;
