@@ -81,10 +81,10 @@ public class BulletController : CachedTransformObject
 			if (!tryGetEffect)
 			{
 				tryGetEffect = true;
-				Transform bodyAnimTransform = CachedTransform.FindChild("Effect");
-				if (bodyAnimTransform != null)
+				Transform effectAnimTransform = CachedTransform.FindChild("Effect");
+				if (effectAnimTransform != null)
 				{
-					_effectAnim = bodyAnimTransform.GetComponent<tk2dSpriteAnimator>();
+					_effectAnim = effectAnimTransform.GetComponent<tk2dSpriteAnimator>();
 				}
 			}
 			return _effectAnim;
@@ -100,10 +100,10 @@ public class BulletController : CachedTransformObject
 			if (!tryGetSpawn)
 			{
 				tryGetSpawn = true;
-				Transform bodyAnimTransform = CachedTransform.FindChild("Spawn");
-				if (bodyAnimTransform != null)
+				Transform spawnAnimTransform = CachedTransform.FindChild("Spawn");
+				if (spawnAnimTransform != null)
 				{
-					_spawnAnim = bodyAnimTransform.GetComponent<tk2dSpriteAnimator>();
+					_spawnAnim = spawnAnimTransform.GetComponent<tk2dSpriteAnimator>();
 				}
 			}
 			return _spawnAnim;
