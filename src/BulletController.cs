@@ -707,14 +707,14 @@ public class BulletController : CachedTransformObject
 		// Always +1 when the target lies to the right and -1 when it lies to the left, so the two
 		// control points spread out along the direction of travel. Example: start x 0, end x 10
 		// and width 0.3 put them at middle x -3 and +3.
-		int turningPointCount = 
+		int direction = 
 			Mathf.RoundToInt((endPointX - CachedTransform.position.x) / bulletWidth);
 
 		// calculate bezier path
 		Vector3[] turningPoints = new Vector3[5];
 		turningPoints[0] = CachedTransform.position;	// start pos
-		turningPoints[1] = middlePoint + new Vector3( -1f * bulletWidth * _widthPerc * turningPointCount, 0f, 0f);
-		turningPoints[2] = middlePoint + new Vector3( bulletWidth * _widthPerc * turningPointCount, 0f, 0f);
+		turningPoints[1] = middlePoint + new Vector3( -1f * bulletWidth * _widthPerc * direction, 0f, 0f);
+		turningPoints[2] = middlePoint + new Vector3( bulletWidth * _widthPerc * direction, 0f, 0f);
 		turningPoints[3] = _end;	// end pos
 		turningPoints[4] = middlePoint;
 		
