@@ -109,8 +109,8 @@ public class HealController : CachedTransformObject
                     int _level = _maxLevel - i;
                     // Throws if any level up to MaxUpgradeLevelCH has no matching SKILLA_ enum
                     // member.
-                    System.Enum _item = (System.Enum)System.Enum.Parse(typeof(UpgradeFacilityManager.UpgradeItem), "SKILLA_" + _level);
-                    if(Singleton<UpgradeFacilityManager>.Instance.IsUpgradeActivated((UpgradeFacilityManager.UpgradeItem)_item))
+                    UpgradeFacilityManager.UpgradeItem _item = (UpgradeFacilityManager.UpgradeItem)System.Enum.Parse(typeof(UpgradeFacilityManager.UpgradeItem), "SKILLA_" + _level);
+                    if(Singleton<UpgradeFacilityManager>.Instance.IsUpgradeActivated(_item))
                     {
                         _healEffect = (int)HealSkill.effect +
                             (healEffectUpgradeAddition * _level);
