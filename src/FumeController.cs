@@ -142,7 +142,7 @@ public class FumeController : CachedTransformObject
 			}
 		}
 
-		float _fadeOutReduceSpeed			= 0.2f;
+		float _fadeOutShare			= 0.2f;
 		if (timer <= 0)
 		{
 			if (_enemies != null)
@@ -167,9 +167,9 @@ public class FumeController : CachedTransformObject
 			updateDelegate				= null;
 			timer						= 0;
 		}
-		else if (timer > 0 && timer <= (_skill.stayActiveTime * _fadeOutReduceSpeed))
+		else if (timer > 0 && timer <= (_skill.stayActiveTime * _fadeOutShare))
 		{
-			mainSprite.Sprite.setColorA(timer / (_skill.stayActiveTime * _fadeOutReduceSpeed));
+			mainSprite.Sprite.setColorA(timer / (_skill.stayActiveTime * _fadeOutShare));
 		}
 	}
 
