@@ -67,25 +67,25 @@ public class EndlessModeHandler : Singleton<EndlessModeHandler>
                 decayCount++;
 
                 // Interval
-                float _uptime = 0f;
+                float _intervalCut = 0f;
                 if (Endless.intervalDecay > 0 && decayCount >= Endless.intervalDecayCond)
                 {
                     // Interval shrinks by intervalDecay every intervalDecayCond waves. Example:
                     // cond 2, decay 1, decayCount 5 gives floor(4/2)*1 = 2 seconds off.
-                    _uptime = Mathf.Floor((decayCount - 1) / Endless.intervalDecayCond) * Endless.intervalDecay;
+                    _intervalCut = Mathf.Floor((decayCount - 1) / Endless.intervalDecayCond) * Endless.intervalDecay;
 
                     // Number of decay steps from max to min, inclusive; with max 10, min 4, decay
                     // 2 that is 4 steps, so with cond 3 the cycle ends every 12 waves.
                     float diff = Endless.intervalMax - Endless.intervalMin + Endless.intervalDecay;
                     int totalCount = Mathf.RoundToInt(diff / Endless.intervalDecay);
-                    int checkSum = Endless.intervalDecayCond * totalCount;
+                    int cycleLength = Endless.intervalDecayCond * totalCount;
 
-                    if (decayCount % checkSum == 0)
+                    if (decayCount % cycleLength == 0)
                     {
                         decayIsMax = true;
                     }
                 }
-                timer = Endless.intervalMax - _uptime;
+                timer = Endless.intervalMax - _intervalCut;
                 // The interval never drops below intervalMin.
                 timer = Mathf.Max(timer, Endless.intervalMin);
 
