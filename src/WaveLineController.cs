@@ -141,7 +141,7 @@ public class WaveLineController : CachedTransformObject
 			line = new VectorLine("Wave Circle", positions, _color, material, _radius / (float)segment * PixelSize, LineType.Continuous, Joins.Weld);
 		}
 		line.vectorObject.transform.position = CachedTransform.position;
-		line.vectorObject.transform.localScale = new Vector3(1, 1, 0.7f);
+		line.vectorObject.transform.localScale = new Vector3(1, 1, Const.IsoPercentage);
 		line.Draw3D();
 		
 		if (bottomLine == null)
@@ -156,7 +156,7 @@ public class WaveLineController : CachedTransformObject
 		// The bottom ring sits slightly lower to show below the top ring.
 		tempPos.y -= .1f;
 		bottomLine.vectorObject.transform.position = tempPos;
-		bottomLine.vectorObject.transform.localScale = new Vector3(1, 1, 0.7f);
+		bottomLine.vectorObject.transform.localScale = new Vector3(1, 1, Const.IsoPercentage);
 		bottomLine.Draw3D();
 	}
 	
