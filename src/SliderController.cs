@@ -53,10 +53,10 @@ public class SliderController : CachedTransformObject
     /// </summary>
     public void EnableSlider(bool _isEnable)
     {
-        float a = 0f;
-        if (_isEnable) a = 1f;
+        float alpha = 0f;
+        if (_isEnable) alpha = 1f;
 
-        ChangeSliderAlpha(a);
+        ChangeSliderAlpha(alpha);
         enabled = _isEnable;
     }
 
