@@ -49,35 +49,35 @@ public class UiEndlessMode : Singleton<UiEndlessMode>
 		if(!waveCount.enabled)
 			waveCount.enabled = true;
 		
-		string	sufix = string.Empty;
+		string	suffix = string.Empty;
 		
-		string s = _count.ToString();
+		string countText = _count.ToString();
 		int lastTwo = _count % 100;
 		// 11, 12 and 13 (also 111, 212...) take "th", not "st", "nd" or "rd".
 		if(lastTwo >= 11 && lastTwo <= 13)
-			sufix = "th";
+			suffix = "th";
 		else
-		switch(s[s.Length-1].ToString())
+		switch(countText[countText.Length-1].ToString())
 		{
 			case "1" :
-				sufix = "st";
+				suffix = "st";
 				break;
 			case "2" :
-				sufix = "nd";
+				suffix = "nd";
 				break;
 			case "3" :
-				sufix = "rd";
+				suffix = "rd";
 				break;
 			default :
-				sufix = "th";
+				suffix = "th";
 				break;
 		}
 		
-		string s2 = " Wave";
+		string waveWord = " Wave";
 		// Only a count of 1 or less reads " Wave".
-		if(_count > 1) s2 = " Waves";
+		if(_count > 1) waveWord = " Waves";
 		
-		waveCount.text = _count + sufix + s2;
+		waveCount.text = _count + suffix + waveWord;
 	}
 	
 	protected void Awake()
