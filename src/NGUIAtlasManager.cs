@@ -282,11 +282,11 @@ public class NGUIAtlasManager : Singleton<NGUIAtlasManager>
             }
             if (sprite.atlas.replacement.name.Contains("_HD"))
             {
-                sprite.atlas.replacement.spriteMaterial.mainTexture = GetAtlasTexture(sprite.atlas.name, "_HD") as Texture;
+                sprite.atlas.replacement.spriteMaterial.mainTexture = GetAtlasTexture(sprite.atlas.name, "_HD");
             }
             else
             {
-                sprite.atlas.replacement.spriteMaterial.mainTexture = GetAtlasTexture(sprite.atlas.name, string.Empty) as Texture;
+                sprite.atlas.replacement.spriteMaterial.mainTexture = GetAtlasTexture(sprite.atlas.name, string.Empty);
             }
         }
     }

@@ -183,7 +183,7 @@ public class QuestPanel : CachedTransformObject {
 					else
 					{
 						GameObject newCard = GameObject.Instantiate(questCardPrefab) as GameObject;	
-						newCard.transform.parent = (uiGrid as Component).transform;
+						newCard.transform.parent = uiGrid.transform;
 						newCard.transform.localPosition = Vector3.zero;
 						newCard.transform.localScale = Vector3.one;
 						

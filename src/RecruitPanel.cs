@@ -63,7 +63,7 @@ public class RecruitPanel : CachedTransformObject {
 				{
 					GameObject newCard = GameObject.Instantiate(recruitCardPrefab) as GameObject;	
 					Transform trans = newCard.transform;
-					trans.parent = (uiGrid as Component).transform;
+					trans.parent = uiGrid.transform;
 					trans.localPosition = Vector3.zero;
 					trans.localScale = Vector3.one;
 					
