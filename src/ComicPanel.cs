@@ -194,9 +194,7 @@ public class ComicPanel : CachedTransformObject
 	{
 		_elementCount = 0;
 		// Requires a non-empty elements array; Awake only registers pages that have elements.
-		Element elem = elements[_elementCount];
-		
-		ShowComic(elem);
+		ShowComic(elements[_elementCount]);
 		
 		if(!string.IsNullOrEmpty(comicAudio))
 			MainController.PlayAudio_Music(comicAudio);

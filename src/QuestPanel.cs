@@ -246,8 +246,7 @@ public class QuestPanel : CachedTransformObject {
 			// UnuseQuestCard does.
 			while(questCards.size>0)
 			{
-				QuestCard qc = questCards[0];
-				qc.DisableCard();	
+				questCards[0].DisableCard();	
 			}	
 		}
 	}
