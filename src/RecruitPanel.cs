@@ -46,19 +46,19 @@ public class RecruitPanel : CachedTransformObject {
 		}
 		
 	
-		GameData.UnitRecruit[] uRs = MainController.GameData.unitRecruits;
+		GameData.UnitRecruit[] recruits = MainController.GameData.unitRecruits;
 			
-		if(uRs!=null)
+		if(recruits!=null)
 		{
-			foreach(GameData.UnitRecruit _R in uRs)
+			foreach(GameData.UnitRecruit recruit in recruits)
 			{
-				GameData.UnitRecruit unlockedUnitRecruit = SaveDataController.Instance.GetUnlockedUnitRecruit(_R.classType);
+				GameData.UnitRecruit unlockedUnitRecruit = SaveDataController.Instance.GetUnlockedUnitRecruit(recruit.classType);
 				// Units not unlocked in the save get no card.
 				if(unlockedUnitRecruit == null)
 				{
 					continue;
 				}
-				RecruitCard card = GetRecruitCard(_R.classType);
+				RecruitCard card = GetRecruitCard(recruit.classType);
 				if(card==null)
 				{
 					GameObject newCard = GameObject.Instantiate(recruitCardPrefab) as GameObject;	
@@ -87,11 +87,11 @@ public class RecruitPanel : CachedTransformObject {
 		if(recruitCards.size>0)
 		{
 			float x = 0;
-			foreach(RecruitCard qc in recruitCards)
+			foreach(RecruitCard card in recruitCards)
 			{
-				if(x<qc.CachedTransform.localPosition.x)
+				if(x<card.CachedTransform.localPosition.x)
 				{
-					x = qc.CachedTransform.localPosition.x;	
+					x = card.CachedTransform.localPosition.x;	
 				}
 			}	
 			
@@ -105,11 +105,11 @@ public class RecruitPanel : CachedTransformObject {
 	{
 		if(recruitCards!=null)
 		{		
-			foreach (RecruitCard qc in recruitCards)
+			foreach (RecruitCard card in recruitCards)
 			{
-				if(qc.UnitRecruit.classType == _classType)
+				if(card.UnitRecruit.classType == _classType)
 				{
-					return qc;
+					return card;
 				}
 			}
 		}
