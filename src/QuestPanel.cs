@@ -154,18 +154,18 @@ public class QuestPanel : CachedTransformObject {
 		
 		int cardIndex = 0;
 		
-		SaveSlot.UnlockedQuest[] unlockedQs = SaveDataController.Instance.UnlockedQuests;
+		SaveSlot.UnlockedQuest[] unlockedQuests = SaveDataController.Instance.UnlockedQuests;
 		
-		if(unlockedQs!=null)
+		if(unlockedQuests!=null)
 		{
-			foreach(SaveSlot.UnlockedQuest _Q in unlockedQs)
+			foreach(SaveSlot.UnlockedQuest unlockedQuest in unlockedQuests)
 			{
-				QuestCard card = GetCardWithQuest(_Q.id);
+				QuestCard card = GetCardWithQuest(unlockedQuest.id);
 				// A quest that already has a card keeps it and is only rechecked below. New cards
 				// go only to unclaimed quests whose data exists.
-				if(card==null && _Q.claimed==false) //only show unclaimed quests
+				if(card==null && unlockedQuest.claimed==false) //only show unclaimed quests
 				{
-					GameData.Quest quest = MainController.GetQuest(_Q.id);
+					GameData.Quest quest = MainController.GetQuest(unlockedQuest.id);
 					
 					if(quest==null)
 					{
@@ -196,7 +196,7 @@ public class QuestPanel : CachedTransformObject {
 				
 				if(card!=null)
 				{
-					card.CheckQuestStatus(_Q);
+					card.CheckQuestStatus(unlockedQuest);
 					// Cards sit one cell apart, floored to whole units. For example, cellWidth
 					// 250.5 at index 2 gives x 501.
 					Helper.reposLocalX(card.CachedTransform,
