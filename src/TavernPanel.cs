@@ -76,12 +76,12 @@ public class TavernPanel : MonoBehaviour {
 	/// </summary>
 	public static System.Collections.IEnumerator Open()
 	{
-		NGUIAtlasManager _dummy = NGUIAtlasManager.Instance;
+		NGUIAtlasManager _atlasManager = NGUIAtlasManager.Instance;
 		TextureResourceManager _trm = TextureResourceManager.Instance;
 		
-		yield return _dummy.StartCoroutine(
+		yield return _atlasManager.StartCoroutine(
 			NGUIAtlasManager.Instance.LoadAtlas("Atlas_iPhone/640/Atlas_640", "Atlas_iPhone/640/Atlas_640", "Atlas/Upgrade_Bg/AtlasUpgradeBg"));
-		yield return _dummy.StartCoroutine(_trm.LoadTexture("Atlas/TavernUI/AtlasTavernUI")); 
+		yield return _atlasManager.StartCoroutine(_trm.LoadTexture("Atlas/TavernUI/AtlasTavernUI")); 
 		yield return null;
 		
 		tavern.Open_p();
