@@ -45,17 +45,17 @@ public class ComicPanel : CachedTransformObject
 	[ContextMenu("Acquire Elements")]
 	private void AcquireElements()
 	{
-		UISprite[] temp = CachedGameObject.GetComponentsInChildren<UISprite>();
+		UISprite[] sprites = CachedGameObject.GetComponentsInChildren<UISprite>();
 		
-		if(temp != null) {
-			int[] order = new int[temp.Length];
+		if(sprites != null) {
+			int[] order = new int[sprites.Length];
 			
-			for(int i = 0; i < temp.Length; i++) {
+			for(int i = 0; i < sprites.Length; i++) {
 				int idx;
 				
 				// Only sprites named with a plain integer set their index; any other sprite leaves
 				// 0 in its slot.
-				if(int.TryParse(temp[i].name, out idx)) {
+				if(int.TryParse(sprites[i].name, out idx)) {
 					order[i] = idx;
 				}
 			}
@@ -67,11 +67,11 @@ public class ComicPanel : CachedTransformObject
 			BetterList<Element>	list = new BetterList<Element>();
 			
 			for(int i = 0; i < order.Length; i++) {
-				for(int j = 0; j < temp.Length; j++) {
+				for(int j = 0; j < sprites.Length; j++) {
 					
-					if(temp[j].name.Equals(order[i].ToString())) {
+					if(sprites[j].name.Equals(order[i].ToString())) {
 						Element elem = new Element();
-						elem.sprite = temp[j];
+						elem.sprite = sprites[j];
 						list.Add(elem);
 						break;
 					}

@@ -62,7 +62,7 @@ public class EncyclopediaController : MonoBehaviour
         // Hidden collection entries are skipped, so the catalogue only lists what the player may
         // see.
         GameData.UnitCollection[] _units = MainController.GameData.collection.units;
-        BetterList<PlayerClassDetail> _tempList = new BetterList<PlayerClassDetail>();
+        BetterList<PlayerClassDetail> _playerDetails = new BetterList<PlayerClassDetail>();
         foreach (GameData.UnitCollection _unit in _units)
         {
             if (_unit.hidden)
@@ -74,15 +74,15 @@ public class EncyclopediaController : MonoBehaviour
             _assigned.classType = _unit.classType;
             _assigned.description = _unit.description;
             _assigned.characterDetail = _unit.detail;
-            _tempList.Add(_assigned);
+            _playerDetails.Add(_assigned);
         }
 
         // The raw buffer is kept, so its length can exceed the number of added details and
         // trailing slots may be null.
-        _playerClassDetails = _tempList.buffer;
+        _playerClassDetails = _playerDetails.buffer;
 
         GameData.EnemyCollection[] _enemies = MainController.GameData.collection.enemies;
-        BetterList<EnemyClassDetail> _newTempList = new BetterList<EnemyClassDetail>();
+        BetterList<EnemyClassDetail> _enemyDetails = new BetterList<EnemyClassDetail>();
         foreach (GameData.EnemyCollection _enemy in _enemies)
         {
             if (_enemy.hidden)
@@ -94,9 +94,9 @@ public class EncyclopediaController : MonoBehaviour
             _assigned.classType = _enemy.classType;
             _assigned.description = _enemy.description;
             _assigned.characterDetail = _enemy.detail;
-            _newTempList.Add(_assigned);
+            _enemyDetails.Add(_assigned);
         }
 
-        _enemyClassDetails = _newTempList.buffer;
+        _enemyClassDetails = _enemyDetails.buffer;
     }
 }
