@@ -447,7 +447,7 @@ public static class BattleSkillsScene
 		foreach (float total in new[] { 75.37f, 3599.99f, 9.5f })
 		{
 			time.Total = total;
-			Kit.Log("game time " + total + ": " + time.Minutes + "m " + time.Seconds + "s " + time.MilliSeconds + " tenths");
+			Kit.Log("game time " + total + ": " + time.Minutes + "m " + time.Seconds + "s " + time.Tenths + " tenths");
 		}
 
 		for (int pass = 0; pass < 2; pass++)

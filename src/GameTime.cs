@@ -12,8 +12,8 @@ public class GameTime
             if (_total != value)
             {
                 _total = value;
-                // Despite the name this is tenths of a second: 75.37 gives 3.
-                _milliSeconds = Mathf.FloorToInt(_total % 1 * 10);
+                // Tenths of a second: 75.37 gives 3.
+                _tenths = Mathf.FloorToInt(_total % 1 * 10);
                 _seconds = Mathf.FloorToInt(_total);
                 // Example: 75.37 gives 1 minute; Seconds then reports 75 % 60 = 15.
                 _minutes = Mathf.FloorToInt(_seconds / 60f);
@@ -33,6 +33,6 @@ public class GameTime
         } 
     }
 
-    private int _milliSeconds;
-    public int MilliSeconds { get { return _milliSeconds; } }
+    private int _tenths;
+    public int Tenths { get { return _tenths; } }
 }

@@ -220,7 +220,7 @@ public class SkillTests
 	{
 		Kit.NewScene();
 		GameTime time = new GameTime { Total = 75.37f };
-		Assert.Equal(new[] { 1, 15, 3 }, new[] { time.Minutes, time.Seconds, time.MilliSeconds });
+		Assert.Equal(new[] { 1, 15, 3 }, new[] { time.Minutes, time.Seconds, time.Tenths });
 	}
 
 	[Fact]
