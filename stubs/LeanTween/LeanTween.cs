@@ -30,15 +30,15 @@ public static class LeanTween
 
 	public static int moveLocalY(GameObject gameObject, float to, float time, Hashtable optional)
 	{
-		return moveLocalY(gameObject, to, time, optional, 1).uniqueId;
+		return MoveLocalAxis(gameObject, to, time, optional, 1).uniqueId;
 	}
 
 	public static LTDescr moveLocalY(GameObject gameObject, float to, float time)
 	{
-		return moveLocalY(gameObject, to, time, null, 1);
+		return MoveLocalAxis(gameObject, to, time, null, 1);
 	}
 
-	static LTDescr moveLocalY(GameObject gameObject, float to, float time, Hashtable optional, int axis)
+	static LTDescr MoveLocalAxis(GameObject gameObject, float to, float time, Hashtable optional, int axis)
 	{
 		Transform t = gameObject.transform;
 		return Add(gameObject, time, optional, new Vector3(to, 0f, 0f),
@@ -48,7 +48,7 @@ public static class LeanTween
 
 	public static int moveLocalZ(GameObject gameObject, float to, float time, Hashtable optional)
 	{
-		return moveLocalY(gameObject, to, time, optional, 2).uniqueId;
+		return MoveLocalAxis(gameObject, to, time, optional, 2).uniqueId;
 	}
 
 	/// <summary>World euler angles, each axis the shortest way.</summary>
