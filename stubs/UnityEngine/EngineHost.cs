@@ -165,9 +165,9 @@ namespace UnityEngine
 					Finish(c);
 					return;
 				}
-				object y = c.routine.Current;
-				if (y is IEnumerator) y = StartRoutine(c.owner, (IEnumerator)y, null);
-				Coroutine inner = y as Coroutine;
+				object yielded = c.routine.Current;
+				if (yielded is IEnumerator) yielded = StartRoutine(c.owner, (IEnumerator)yielded, null);
+				Coroutine inner = yielded as Coroutine;
 				if (inner != null)
 				{
 					if (inner.done) continue;
@@ -176,7 +176,7 @@ namespace UnityEngine
 					return;
 				}
 				c.resumeFrame = frameCount + 1;
-				WaitForSeconds wait = y as WaitForSeconds;
+				WaitForSeconds wait = yielded as WaitForSeconds;
 				c.resumeTime = wait == null ? 0 : Time.now + wait.seconds;
 				return;
 			}
@@ -186,11 +186,11 @@ namespace UnityEngine
 		{
 			c.done = true;
 			if (c.owner.routines != null) c.owner.routines.Remove(c);
-			Coroutine w = c.waiter;
-			if (w != null && !w.stopped && !w.done && w.waitingFor == c)
+			Coroutine waiter = c.waiter;
+			if (waiter != null && !waiter.stopped && !waiter.done && waiter.waitingFor == c)
 			{
-				w.waitingFor = null;
-				Step(w);
+				waiter.waitingFor = null;
+				Step(waiter);
 			}
 		}
 
