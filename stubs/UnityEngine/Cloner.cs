@@ -111,13 +111,13 @@ namespace UnityEngine
 			if (type.IsArray && type.GetArrayRank() == 1)
 			{
 				if (value == null) return true;
-				Type et = type.GetElementType();
+				Type elementType = type.GetElementType();
 				Array src = (Array)value;
-				Array arr = Array.CreateInstance(et, src.Length);
+				Array arr = Array.CreateInstance(elementType, src.Length);
 				for (int i = 0; i < src.Length; i++)
 				{
 					object e;
-					if (TryCopy(src.GetValue(i), et, map, depth + 1, out e)) arr.SetValue(e, i);
+					if (TryCopy(src.GetValue(i), elementType, map, depth + 1, out e)) arr.SetValue(e, i);
 				}
 				result = arr;
 				return true;
@@ -125,12 +125,12 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				if (value == null) return true;
-				Type et = type.GetGenericArguments()[0];
+				Type elementType = type.GetGenericArguments()[0];
 				IList list = (IList)Activator.CreateInstance(type);
 				foreach (object item in (IList)value)
 				{
 					object e;
-					list.Add(TryCopy(item, et, map, depth + 1, out e) ? e : null);
+					list.Add(TryCopy(item, elementType, map, depth + 1, out e) ? e : null);
 				}
 				result = list;
 				return true;
@@ -138,10 +138,10 @@ namespace UnityEngine
 			if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false))
 			{
 				if (value == null) return true;
-				Type rt = value.GetType();
-				object copy = rt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-					? Activator.CreateInstance(rt, true)
-					: RuntimeHelpers.GetUninitializedObject(rt);
+				Type runtimeType = value.GetType();
+				object copy = runtimeType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(runtimeType, true)
+					: RuntimeHelpers.GetUninitializedObject(runtimeType);
 				CopyFields(value, copy, map, depth + 1);
 				result = copy;
 				return true;
