@@ -193,7 +193,7 @@ public static class BossScene
 	}
 	#endregion
 
-	#region Jobs
+	#region Fights
 	static void SlashAndPreEmptive()
 	{
 		Kit.Log("== Troll warlord: slash and pre-emptive strike ==");

@@ -11,7 +11,7 @@ public class BossTests
 		return Kit.Follower(_classType, new Vector3(_x, 0f, _z));
 	}
 
-	#region Jobs
+	#region Boss spell books
 	[Theory]
 	[InlineData("slash", 80f, 75, 75, 100, 50f)]
 	[InlineData("clone", 95f, 100, 100, 100, 65f)]

@@ -8,7 +8,7 @@ using Enemy = EnemyController.ClassType;
 
 public class MenuTests
 {
-	#region Jobs
+	#region Tavern, encyclopedia, comics and atlases
 	[Fact]
 	public void Tavern_OpensOnQuests_SwitchesTabs_ClosesOnceByButton()
 	{
@@ -101,8 +101,8 @@ public class MenuTests
 	public void Comic_ElementsFadeInOneByOne_NextPage_CloseAll()
 	{
 		Kit.NewScene();
-		ComicPanel first = MenuScene.ComicPage("job-a", "job-b", 2);
-		ComicPanel second = MenuScene.ComicPage("job-b", "", 2);
+		ComicPanel first = MenuScene.ComicPage("op1", "op2", 2);
+		ComicPanel second = MenuScene.ComicPage("op2", "", 2);
 		UiMenuController.ComicBG.alpha = 1f;
 		first.enabled = true;
 		EngineHost.Run(1.5f);

@@ -44,9 +44,6 @@ public class SkillTests
 		return _component.gameObject.activeSelf;
 	}
 
-	// One test a job: 14 heal, 15 fume, 16 mobile attacker, 17 detection, 20 end point, 21 slider,
-	// 22 level-up star, 23 extra sprites, 25 upgrades, 26 game time, 27 values.
-
 	[Fact]
 	public void Heal_PulsesHealUnitsInTheZoneAndReportRevivedGhosts()
 	{
@@ -233,7 +230,7 @@ public class SkillTests
 		Assert.Equal(8f, Values.CameraFocusExtra, 3);
 	}
 
-	// The rules and error paths the jobs rest on.
+	// Rules and error paths.
 
 	[Theory]
 	[InlineData(10)]

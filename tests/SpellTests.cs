@@ -33,7 +33,7 @@ public class SpellTests
 		return positions;
 	}
 
-	#region Jobs
+	#region Projectiles and spell books
 	[Fact]
 	public void Projectiles_LandWithTheirHitSoundAndArePooled()
 	{
