@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Type = BulletController.BulletType;
+using Bullet = BulletController.BulletType;
 
 /// <summary>
 /// The boss fights: each boss casts its spell books at the summoner's party, as its AI would, and
@@ -27,8 +27,8 @@ public static class BossScene
 	public static SummonerController Arena(Vector3 _summonerPosition = default(Vector3))
 	{
 		Kit.Stage();
-		Kit.Bullet(Type.Bomb);
-		Kit.Bullet(Type.TrollWarlordSpear);
+		Kit.Bullet(Bullet.Bomb);
+		Kit.Bullet(Bullet.TrollWarlordSpear);
 		GameObject shadow = EngineHost.NewPrefab("blob_shadow");
 		Kit.Add<tk2dSprite>(shadow);
 		EngineHost.RegisterAsset("Prefabs/Skill/blob_shadow", shadow);
@@ -124,7 +124,7 @@ public static class BossScene
 	/// </summary>
 	public static WorzulMultiRangeAreaSpellBook BombardBook(int _shots, int _perRound)
 	{
-		return Kit.Book<WorzulMultiRangeAreaSpellBook>("Enemy Spells", "Worzul Bombard", "bulletType", Type.Bomb, "projectileType", ProjectileInfo.Type.MoveStraightFromTop,
+		return Kit.Book<WorzulMultiRangeAreaSpellBook>("Enemy Spells", "Worzul Bombard", "bulletType", Bullet.Bomb, "projectileType", ProjectileInfo.Type.MoveStraightFromTop,
 			"spawnOnTopProjectileOffset", new Vector3(6f, 0f, 30f), "projectileTravelSpeed", 40f, "maxTargetCount", _shots, "bufferedProjectileCount", _perRound,
 			"projectileDamageArea", 3f, "areaOfEffect", 6f, "areaSpellRad", 2f, "areaSpellPrefab", Kit.Area("Bomb Blast", 20, 0.5f), "respondingLayer", Kit.Layer("Player"),
 			"animationName", "Cast", "useCurve", true, "shootProjectilePace", new AnimationCurve(new Keyframe(0f, 0.3f), new Keyframe(5f, 0.3f)));
@@ -147,7 +147,7 @@ public static class BossScene
 
 	public static TrollWarlordFireSpearSpellBook SpearBook()
 	{
-		return Book<TrollWarlordFireSpearSpellBook>("Warlord Fire Spears", "bulletType", Type.TrollWarlordSpear, "projectileType", ProjectileInfo.Type.Float,
+		return Book<TrollWarlordFireSpearSpellBook>("Warlord Fire Spears", "bulletType", Bullet.TrollWarlordSpear, "projectileType", ProjectileInfo.Type.Float,
 			"projectileHeight", 6f, "projectileTravelSpeed", 30f, "maxTargetCount", 6, "bufferedProjectileCount", 3, "projectileDamageArea", 2f, "areaSpellRad", 1.5f,
 			"areaSpellPrefab", Kit.Area("Spear Fire", 10, 0.5f), "respondingLayer", Kit.Layer("Player"), "animationName", "Cast", "animAfterCastProjectiles", "Battle",
 			"projectileSpawnSound", "SFX_Spear_Throw", "useCurve", true, "shootProjectilePace", new AnimationCurve(new Keyframe(0f, 0.25f), new Keyframe(5f, 0.25f)));

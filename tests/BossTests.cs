@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Class = PlayerController.ClassType;
-using Boss = EnemyController.ClassType;
+using Enemy = EnemyController.ClassType;
 
 public class BossTests
 {
@@ -20,8 +20,8 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena();
-		EnemyController boss = BossScene.Boss(Boss.RingMaster, new Vector3(10f, 0f, 0f), 80f, Kit.Clip("ChangeForm", 8, 10f, 5));
-		EnemyController goblin = Kit.Enemy(Boss.Goblin, new Vector3(12f, 0f, 1f), 50f);
+		EnemyController boss = BossScene.Boss(Enemy.RingMaster, new Vector3(10f, 0f, 0f), 80f, Kit.Clip("ChangeForm", 8, 10f, 5));
+		EnemyController goblin = Kit.Enemy(Enemy.Goblin, new Vector3(12f, 0f, 1f), 50f);
 		PlayerController knight = Unit(Class.Knight, 6f, 0f), archer = Unit(Class.Archer, 7f, 2f), mage = Unit(Class.Mage, 20f, 8f);
 		if (_book == "slash") BossScene.Cast(BossScene.SlashBook(), boss, knight);
 		if (_book == "clone") BossScene.Cast(BossScene.CloneBook(), boss);
@@ -36,7 +36,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena();
-		EnemyController master = BossScene.Boss(Boss.RingMaster, new Vector3(10f, 0f, 0f), 70f);
+		EnemyController master = BossScene.Boss(Enemy.RingMaster, new Vector3(10f, 0f, 0f), 70f);
 		PlayerController knight = Unit(Class.Knight, 5f, 0f), mage = Unit(Class.Mage, -5f, 5f);
 		BossTapSpellBook tap = BossScene.TapBook(3);
 		Kit.Set(tap, "hitProbability", 0f);
@@ -58,9 +58,9 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena();
-		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(18f, 0f, 0f), 600f);
-		EnemyController goblin = Kit.Enemy(Boss.Goblin, new Vector3(10f, 0f, 6f), 40f);
-		EnemyController troll = Kit.Enemy(Boss.Troll, new Vector3(10f, 0f, -6f), 40f);
+		EnemyController warlord = BossScene.Boss(Enemy.TrollWarlord, new Vector3(18f, 0f, 0f), 600f);
+		EnemyController goblin = Kit.Enemy(Enemy.Goblin, new Vector3(10f, 0f, 6f), 40f);
+		EnemyController troll = Kit.Enemy(Enemy.Troll, new Vector3(10f, 0f, -6f), 40f);
 		BossRandomBuffSpellBook buff = BossScene.BuffBook();
 		BossScene.Cast(buff, warlord);
 		EngineHost.Run(7f);
@@ -84,7 +84,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		SummonerController summoner = BossScene.Arena();
-		EnemyController worzul = BossScene.Boss(Boss.Worzul, new Vector3(40f, 0f, 0f), 800f, Kit.Clip("Burrow", 5, 10f));
+		EnemyController worzul = BossScene.Boss(Enemy.Worzul, new Vector3(40f, 0f, 0f), 800f, Kit.Clip("Burrow", 5, 10f));
 		PlayerController[] cluster = { Unit(Class.Knight, -35f, 0f), Unit(Class.Priest, -31f, 4f), Unit(Class.Mage, -36f, -4f) };
 		PlayerController archer = Unit(Class.Archer, 0f, 35f);
 		BossScene.Cast(BossScene.ChargeBook(worzul), worzul);
@@ -105,7 +105,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena(new Vector3(-20f, 0f, 20f));
-		EnemyController morguk = BossScene.Boss(Boss.Morguk, new Vector3(30f, 0f, 0f), 700f, Kit.Clip("Channel", 6, 10f), Kit.Clip("Leap", 6, 10f, 5));
+		EnemyController morguk = BossScene.Boss(Enemy.Morguk, new Vector3(30f, 0f, 0f), 700f, Kit.Clip("Channel", 6, 10f), Kit.Clip("Leap", 6, 10f, 5));
 		PlayerController tanker = Unit(Class.Tanker, 18f, 0f), archer = Unit(Class.Archer, 0f, 10f), mage = Unit(Class.Mage, -5f, -5f);
 		MorgukLeapStunSpellBook leap = BossScene.LeapBook();
 		BossScene.Cast(leap, morguk);
@@ -121,7 +121,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena(new Vector3(-10f, 0f, 0f));
-		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(25f, 0f, 0f), 600f);
+		EnemyController warlord = BossScene.Boss(Enemy.TrollWarlord, new Vector3(25f, 0f, 0f), 600f);
 		PlayerController[] party = { Unit(Class.Knight, 5f, 4f), Unit(Class.Archer, 3f, -5f), Unit(Class.Mage, 10f, 0f) };
 		TrollWarlordFireSpearSpellBook spears = BossScene.SpearBook();
 		Kit.Set(spears, "coolDown", 10f);
@@ -140,7 +140,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena(new Vector3(-30f, 0f, 0f));
-		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(10f, 0f, 0f), 600f);
+		EnemyController warlord = BossScene.Boss(Enemy.TrollWarlord, new Vector3(10f, 0f, 0f), 600f);
 		PlayerController[] party = { Unit(Class.Knight, 6f, 0f), Unit(Class.Archer, 7f, 2f), Unit(Class.Mage, 20f, 8f) };
 		BossScene.Cast(BossScene.PreEmptiveBook(), warlord, party[2]);
 		EngineHost.Run(2f);
@@ -156,7 +156,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena();
-		EnemyController master = BossScene.Boss(Boss.RingMaster, new Vector3(10f, 0f, 0f), 70f);
+		EnemyController master = BossScene.Boss(Enemy.RingMaster, new Vector3(10f, 0f, 0f), 70f);
 		PlayerController knight = Unit(Class.Knight, 5f, 0f);
 		BossScene.Cast(BossScene.TapBook(_numOfTapToCancel), master);
 		EngineHost.Run(1.5f);
@@ -176,7 +176,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena();
-		EnemyController worzul = BossScene.Boss(Boss.Worzul, new Vector3(0f, 0f, 60f), 800f);
+		EnemyController worzul = BossScene.Boss(Enemy.Worzul, new Vector3(0f, 0f, 60f), 800f);
 		Vector3 center = new Vector3(_dirX, 0f, _dirZ).normalized * _dist;
 		Vector3 aim = new Vector3(_aimX, 0f, _aimZ).normalized * 20f;
 		Vector3[] cluster = { center, center + new Vector3(2f, 0f, 1f), center - new Vector3(1f, 0f, 2f) };
@@ -196,7 +196,7 @@ public class BossTests
 	{
 		Kit.NewScene();
 		BossScene.Arena();
-		EnemyController warlord = BossScene.Boss(Boss.TrollWarlord, new Vector3(18f, 0f, 0f), 600f);
+		EnemyController warlord = BossScene.Boss(Enemy.TrollWarlord, new Vector3(18f, 0f, 0f), 600f);
 		BossScene.Cast(BossScene.BuffBook(), warlord);
 		EngineHost.Run(8f);
 		Assert.Empty(Object.FindObjectsOfType<AreaSpell>());
