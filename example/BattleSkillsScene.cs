@@ -277,8 +277,7 @@ public static class BattleSkillsScene
 			Kit.Log("pointer on " + places[i] + ": fume at " + fume.transform.position + ", aim shown " + sprite.gameObject.activeSelf);
 		}
 
-		float time = SummonerController.GetSkillByType(Skill.Type.Fume).stayActiveTime;
-		FumeController.Attack(fume.transform.position, time);
+		FumeController.Attack(fume.transform.position, SummonerController.GetSkillByType(Skill.Type.Fume).stayActiveTime);
 		FumeController.Attack(fume.transform.position, 99f);
 		Kit.Log("attack, then a second one: fuming " + FumeController.IsFuming + ", clip " + sprite.CurrentClip.name + ", sprite at " + sprite.transform.localPosition);
 		foreach (float step in new[] { 1f, 0.8f, 0.3f })

@@ -246,8 +246,7 @@ public static class BossScene
 		Cast(clone, master);
 		EngineHost.Run(1.5f);
 		Kit.Log("clone: " + Hp(master, goblin, troll, farGoblin));
-		RingMasterChangeFormSpellBook changeForm = ChangeFormBook(master, "ChangeForm");
-		Cast(changeForm, master, knight);
+		Cast(ChangeFormBook(master, "ChangeForm"), master, knight);
 		EngineHost.Run(0.3f);
 		Kit.Log("changing form (" + Clip(master) + "): " + Hp(knight, priest, archer));
 		EngineHost.Run(1f);
@@ -299,8 +298,7 @@ public static class BossScene
 		EnemyController warlord = Boss(EnemyController.ClassType.TrollWarlord, new Vector3(18f, 0f, 0f), 600f);
 		EnemyController goblin = Kit.Enemy(EnemyController.ClassType.Goblin, new Vector3(10f, 0f, 6f), 40f);
 		EnemyController troll = Kit.Enemy(EnemyController.ClassType.Troll, new Vector3(10f, 0f, -6f), 40f);
-		BossRandomBuffSpellBook buff = BuffBook();
-		Cast(buff, warlord);
+		Cast(BuffBook(), warlord);
 		EngineHost.Run(2.5f);
 		Kit.Log("t=2.5 attackable " + warlord.ModIsUnitAttackAble + ": " + Hp(goblin, troll));
 		EngineHost.Run(4.5f);
@@ -357,8 +355,7 @@ public static class BossScene
 			Kit.Follower(PlayerController.ClassType.Mage, new Vector3(-5f, 0f, -5f)),
 		};
 		Kit.Log("the Tanker stands nearest, 12 away; the Archer 31.6, the Mage 35.4");
-		MorgukLeapStunSpellBook leap = LeapBook();
-		Cast(leap, morguk);
+		Cast(LeapBook(), morguk);
 		for (int i = 0; i < 3; i++)
 		{
 			WatchRings(i == 0 ? 1.15f : 1.2f);
@@ -380,8 +377,7 @@ public static class BossScene
 			Kit.Follower(PlayerController.ClassType.Archer, new Vector3(3f, 0f, -5f)),
 			Kit.Follower(PlayerController.ClassType.Mage, new Vector3(10f, 0f, 0f)),
 		};
-		TrollWarlordFireSpearSpellBook spears = SpearBook();
-		Cast(spears, warlord);
+		Cast(SpearBook(), warlord);
 		WatchRings(1.5f);
 		Kit.Log("round 1 (" + Clip(warlord) + "), attackable " + warlord.ModIsUnitAttackAble + "; " + Hp(party));
 		WatchRings(2f);

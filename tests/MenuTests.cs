@@ -321,8 +321,7 @@ public class MenuTests
 
 	static TextureInfo Texture(string _path)
 	{
-		BetterList<TextureInfo> infos = (BetterList<TextureInfo>)Kit.Get(TextureResourceManager.Instance, "textureInfos");
-		foreach (TextureInfo info in infos) if (info.texturePath == _path) return info;
+		foreach (TextureInfo info in (BetterList<TextureInfo>)Kit.Get(TextureResourceManager.Instance, "textureInfos")) if (info.texturePath == _path) return info;
 		return null;
 	}
 
