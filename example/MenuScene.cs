@@ -237,9 +237,9 @@ public static class MenuScene
 	public static GameObject QuestCardPrefab()
 	{
 		GameObject go = EngineHost.NewPrefab("Quest Card");
-		Transform t = go.transform;
-		QuestCardReward reward = new QuestCardReward { star_1 = Stars(t, 1), star_2 = Stars(t, 2), star_3 = Stars(t, 3) };
-		Kit.Add<QuestCard>(go, "title", Widget<UILabel>(t, "Title"), "reward", reward, "claimBtn", Widget<UiButtonController>(t, "Claim Btn"));
+		Transform card = go.transform;
+		QuestCardReward reward = new QuestCardReward { star_1 = Stars(card, 1), star_2 = Stars(card, 2), star_3 = Stars(card, 3) };
+		Kit.Add<QuestCard>(go, "title", Widget<UILabel>(card, "Title"), "reward", reward, "claimBtn", Widget<UiButtonController>(card, "Claim Btn"));
 		return go;
 	}
 
@@ -247,10 +247,10 @@ public static class MenuScene
 	public static GameObject RecruitCardPrefab()
 	{
 		GameObject go = EngineHost.NewPrefab("Recruit Card");
-		Transform t = go.transform;
+		Transform card = go.transform;
 		Kit.Add<UiButtonController>(go);
-		Kit.Add<RecruitCard>(go, "image", Widget<UISprite>(t, "Image"), "name", Widget<UILabel>(t, "Name"), "desc", Widget<UILabel>(t, "Desc"),
-			"price", Widget<UILabel>(t, "Price"), "coin", Widget<UISprite>(t, "Coin"), "ownedImage", Widget<UISprite>(t, "Owned"));
+		Kit.Add<RecruitCard>(go, "image", Widget<UISprite>(card, "Image"), "name", Widget<UILabel>(card, "Name"), "desc", Widget<UILabel>(card, "Desc"),
+			"price", Widget<UILabel>(card, "Price"), "coin", Widget<UISprite>(card, "Coin"), "ownedImage", Widget<UISprite>(card, "Owned"));
 		return go;
 	}
 
