@@ -194,7 +194,7 @@ public static class BattleSpellsScene
 
 	static void FireProjectiles()
 	{
-		Begin("-- 1. projectiles: curve, straight, spawn; pooled reuse --");
+		Begin("-- Projectiles: curve, straight, spawn; pooled reuse --");
 		BulletController right = BulletController.FireCurve(Bullet.Arrow, Vector3.zero, new Vector3(10f, 0f, 4.5f), 1f, 1.2f);
 		BulletController left = BulletController.FireCurve(Bullet.Arrow, new Vector3(0f, 0f, 8f), new Vector3(-8f, 0f, 0.5f), 1f, 1.2f);
 		BulletController fireball = BulletController.FireStraight(Bullet.Fireball, new Vector3(0f, 3f, -3f), new Vector3(12f, 0f, -3f), 0.8f);
@@ -214,7 +214,7 @@ public static class BattleSpellsScene
 
 	static void CastRange()
 	{
-		Begin("-- 2. ranged spell at the nearest targets --");
+		Begin("-- Ranged spell at the nearest targets --");
 		PlayerController mage = Unit("Mage", Class.Mage, new Vector3(-2f, 0f, 0f));
 		EnemyController a = Foe("Goblin A", new Vector3(6f, 0f, 0f)), b = Foe("Goblin B", new Vector3(-4f, 0f, 5f));
 		EnemyController c = Foe("Goblin C", new Vector3(3f, 0f, -9f)), troll = Foe("Troll", new Vector3(30f, 0f, 0f), Enemy.Troll);
@@ -234,7 +234,7 @@ public static class BattleSpellsScene
 
 	static void CastAreas()
 	{
-		Begin("-- 3. area ranged spells --");
+		Begin("-- Area ranged spells --");
 		PlayerController mage = Unit("Mage", Class.Mage, Vector3.zero);
 		EnemyController far = Foe("Goblin Far", new Vector3(12f, 0f, 0f)), mid = Foe("Goblin Mid", new Vector3(4.5f, 0f, 0.5f));
 		EnemyController back = Foe("Goblin Back", new Vector3(-2f, 0f, 3f));
@@ -266,7 +266,7 @@ public static class BattleSpellsScene
 
 	static void CastMelee()
 	{
-		Begin("-- 4. melee spells: extra clip, chain book, self cast --");
+		Begin("-- Melee spells: extra clip, chain book, self cast --");
 		PlayerController knight = Unit("Knight", Class.Knight, new Vector3(0f, 0f, 4f), Kit.Clip("Shield", 5, 10f));
 		EnemyController a = Foe("Goblin A", new Vector3(2f, 0f, 4f)), b = Foe("Goblin B", new Vector3(-2f, 0f, 4f));
 		BaseSpellBook bash = Equip(UnitSkill.Might, knight);
@@ -284,7 +284,7 @@ public static class BattleSpellsScene
 
 	static void CastChannel()
 	{
-		Begin("-- 5. channel spell --");
+		Begin("-- Channel spell --");
 		PlayerController priest = Unit("Priest", Class.Priest, new Vector3(0f, 0f, -4f), Kit.Clip("Channel", 4, 8f, -1, true));
 		PlayerController knight = Unit("Knight", Class.Knight, new Vector3(3f, 0f, -4f)), archer = Unit("Archer", Class.Archer, new Vector3(-2f, 0f, -1f));
 		PlayerController mage = Unit("Mage", Class.Mage, new Vector3(20f, 0f, -4f));
@@ -297,7 +297,7 @@ public static class BattleSpellsScene
 
 	static void CastCombo()
 	{
-		Begin("-- 11. spell with several animation triggers --");
+		Begin("-- Spell with several animation triggers --");
 		tk2dSpriteAnimationClip volley = Kit.Clip("Volley", 12, 8f);
 		volley.frames[1].eventInfo = "Shot1";
 		volley.frames[5].eventInfo = "Shot2";
@@ -315,7 +315,7 @@ public static class BattleSpellsScene
 
 	static void LookUpBooks()
 	{
-		Begin("-- 12. spell book lookup --");
+		Begin("-- Spell book lookup --");
 		SpellBooksLibrary library = SpellBooksLibrary.Instance;
 		foreach (UnitSkill skill in new[] { UnitSkill.Might, UnitSkill.Slam, UnitSkill.SlowEffect, UnitSkill.Stackable, UnitSkill.Spin })
 		{
@@ -337,7 +337,7 @@ public static class BattleSpellsScene
 
 	static void CheckStacking()
 	{
-		Begin("-- 13. skill stacking --");
+		Begin("-- Skill stacking --");
 		UnitSkill[,] pairs =
 		{
 			{ UnitSkill.Chivalry, UnitSkill.HeroCall }, { UnitSkill.FrostNova, UnitSkill.BurstShot }, { UnitSkill.SlowEffect, UnitSkill.SlowEffect },
