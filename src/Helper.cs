@@ -188,7 +188,7 @@ public static class Helper
 
 	public static float Length(tk2dSpriteAnimationClip _clip)
 	{
-		return _clip.frames.Length / (float)_clip.fps;
+		return _clip.frames.Length / _clip.fps;
 	}
 
 	public static bool ContainsAnim(tk2dSpriteAnimator _animator, string _clipName)
